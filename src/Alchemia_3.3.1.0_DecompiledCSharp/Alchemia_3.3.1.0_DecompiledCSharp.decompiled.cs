@@ -502,9 +502,9 @@ namespace Assets.Scripts.Model
 			GoodSwapCount = (levelModel.SwapLimit - levelModel.BestSwapLimit) * 60 / 100 + levelModel.BestSwapLimit;
 			FieldCount = levelModel.Fields.Length;
 			Powers = new global::System.Collections.Generic.Dictionary<GameModel.EffectType, PowerController>();
-			Powers.Add(GameModel.EffectType.Recharge, new PowerController(this, GameModel.EffectType.Recharge, 120));
-			Powers.Add(GameModel.EffectType.Extend, new PowerController(this, GameModel.EffectType.Extend, 150));
-			Powers.Add(GameModel.EffectType.Swap, new PowerController(this, GameModel.EffectType.Swap, 180));
+			Powers.Add(GameModel.EffectType.NearbyBonus3X3, new PowerController(this, GameModel.EffectType.NearbyBonus3X3, 120));
+			Powers.Add(GameModel.EffectType.BonusHorizontal, new PowerController(this, GameModel.EffectType.BonusHorizontal, 150));
+			Powers.Add(GameModel.EffectType.BonusVertical, new PowerController(this, GameModel.EffectType.BonusVertical, 180));
 			SafeChecks();
 		}
 
@@ -592,7 +592,7 @@ namespace Assets.Scripts.Model
 			{
 				num++;
 				PrepareCells();
-				if (movementDetector.CountMoves(checkSpecialMoves: false) >= 9)
+				if (movementDetector.CountMoves(false) >= 9)
 				{
 					break;
 				}

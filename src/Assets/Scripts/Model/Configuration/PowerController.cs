@@ -114,15 +114,15 @@ namespace Assets.Scripts.Model
 
                 switch (controller.effectType)
                 {
-                    case GameModel.EffectType.MagicAllBot:
+                    case GameModel.EffectType.BonusVertical:
                         IssueVerticalEffect();
                         break;
 
-                    case GameModel.EffectType.MagicAllMid:
+                    case GameModel.EffectType.NearbyBonus3X3:
                         IssueNineCellsEffect();
                         break;
 
-                    case GameModel.EffectType.MagicAllTop:
+                    case GameModel.EffectType.BonusHorizontal:
                         IssueHorizontalEffect();
                         break;
                 }

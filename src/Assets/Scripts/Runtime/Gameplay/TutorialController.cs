@@ -255,15 +255,15 @@ namespace Assets.Scripts.Runtime
         {
             int level = context.LevelIndex;
             Dictionary<TutorialType, bool> completed = context.Player.CompletedTutorials;
-            if (level == 4 && !completed.ContainsKey(TutorialType.TutorialSquare) && (effectType == EffectType.Squareshine1))
+            if (level == 4 && !completed.ContainsKey(TutorialType.TutorialSquare) && (effectType == EffectType.NearbyBonus3X3))
             {
                 return true;
             }
-            if (level == 5 && !completed.ContainsKey(TutorialType.TutorialHorizontal) && (effectType == EffectType.Linkplosion1))
+            if (level == 5 && !completed.ContainsKey(TutorialType.TutorialHorizontal) && (effectType == EffectType.BonusHorizontal))
             {
                 return true;
             }
-            if (level == 6 && !completed.ContainsKey(TutorialType.TutorialVertical) && (effectType == EffectType.Multiplier1))
+            if (level == 6 && !completed.ContainsKey(TutorialType.TutorialVertical) && (effectType == EffectType.BonusVertical))
             {
                 return true;
             }
@@ -274,17 +274,17 @@ namespace Assets.Scripts.Runtime
         {
             int level = context.LevelIndex;
             Dictionary<TutorialType, bool> completed = context.Player.CompletedTutorials;
-            if (level == 4 && !completed.ContainsKey(TutorialType.TutorialSquare) && (effectType == EffectType.Squareshine1))
+            if (level == 4 && !completed.ContainsKey(TutorialType.TutorialSquare) && (effectType == EffectType.NearbyBonus3X3))
             {
                 completed.Add(TutorialType.TutorialSquare, true);
                 OnContinue(context);
             }
-            else if (level == 5 && !completed.ContainsKey(TutorialType.TutorialHorizontal) && (effectType == EffectType.Linkplosion1))
+            else if (level == 5 && !completed.ContainsKey(TutorialType.TutorialHorizontal) && (effectType == EffectType.BonusHorizontal))
             {
                 completed.Add(TutorialType.TutorialHorizontal, true);
                 OnContinue(context);
             }
-            else if (level == 6 && !completed.ContainsKey(TutorialType.TutorialVertical) && (effectType == EffectType.Multiplier1))
+            else if (level == 6 && !completed.ContainsKey(TutorialType.TutorialVertical) && (effectType == EffectType.BonusVertical))
             {
                 completed.Add(TutorialType.TutorialVertical, true);
                 OnContinue(context);

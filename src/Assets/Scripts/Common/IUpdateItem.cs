@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Common
+{
+    public interface IUpdateItem
+    {
+        void Update(float deltaTime);
+
+        void Cleanup();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Model
+{
+    public class ItemCleanupState : ItemState
+    {
+        public ItemCleanupState(ItemController item) : base(item)
+        {
+        }
+    }
+}

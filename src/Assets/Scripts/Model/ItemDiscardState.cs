@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Model
+{
+    public class ItemDiscardState : ItemState
+    {
+        public ItemDiscardState(ItemController item) : base(item)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Model
+{
+    public class ItemInitializeState : ItemState
+    {
+        public ItemInitializeState(ItemController item) : base(item)
+        {
+        }
+    }
+}

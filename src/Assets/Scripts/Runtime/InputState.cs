@@ -1,0 +1,19 @@
+using Assets.Scripts.Common;
+using UnityEngine;
+
+namespace Assets.Scripts.Runtime
+{
+    public abstract class InputState : GenericState
+    {
+        protected readonly InputController controller;
+
+        protected InputState(InputController controller)
+        {
+            this.controller = controller;
+        }
+
+        public virtual void OnTouchDown(Vector2 pos)
+        {
+        }
+    }
+}

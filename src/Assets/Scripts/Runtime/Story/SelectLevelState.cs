@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Runtime.Story
+{
+    public class SelectLevelState : GameState
+    {
+        public static int FindLevel(int chapter)
+        {
+            return 0;
+        }
+    }
+}
