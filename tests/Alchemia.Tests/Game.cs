@@ -44,6 +44,21 @@ namespace Alchemia.Tests
             File.WriteAllText(SaveFile, json);
         }
 
+        public static string[,] Board(string output)
+        {
+            string[] rows = output.Substring(output.LastIndexOf("Board:")).Split('\n');
+            string[,] cells = new string[8, 8];
+            for (int y = 0; y < 8; y++)
+            {
+                string[] tokens = rows[8 - y].Split(' ');
+                for (int x = 0; x < 8; x++)
+                {
+                    cells[x, y] = tokens[x + 1];
+                }
+            }
+            return cells;
+        }
+
         public void Dispose()
         {
             if (Directory.Exists(dataHome))

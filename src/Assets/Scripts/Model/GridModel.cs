@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Common;
+using GameModel;
 using UnityEngine;
 
 namespace Assets.Scripts.Model
@@ -15,10 +16,20 @@ namespace Assets.Scripts.Model
         public long WorldVersion;
         public bool ItemSwapLocked;
 
+        private int actions;
+
         public ItemController this[int x, int y]
         {
             get { return Items[y * 8 + x]; }
-            set { Items[y * 8 + x] = value; }
+            set
+            {
+                Items[y * 8 + x] = value;
+                if (value != null)
+                {
+                    value.X = x;
+                    value.Y = y;
+                }
+            }
         }
 
         public ItemController this[Point p]
@@ -28,20 +39,22 @@ namespace Assets.Scripts.Model
 
         public bool IsReady
         {
-            get { return true; }
+            get { return actions == 0; }
         }
 
         public void Busy()
         {
+            actions++;
         }
 
         public void Ready()
         {
+            actions--;
         }
 
         public static Vector3 WorldPos(int x, int y)
         {
-            return Vector3.zero;
+            return new Vector3((x - 3.5f) * Constants.ItemSize, (y - 3.5f) * Constants.ItemSize, 0f);
         }
 
         public static Vector3 WorldPos(Point p)
@@ -51,27 +64,56 @@ namespace Assets.Scripts.Model
 
         public static Point GridPos(Vector2 pos)
         {
-            return Point.Invalid;
+            int x = Mathf.FloorToInt(pos.x / Constants.ItemSize + 4f);
+            int y = Mathf.FloorToInt(pos.y / Constants.ItemSize + 4f);
+            return IsInside(x, y) ? new Point(x, y) : Point.Invalid;
+        }
+
+        public static bool IsInside(int x, int y)
+        {
+            return x >= 0 && x < 8 && y >= 0 && y < 8;
         }
 
         public bool IsHole(int x, int y)
         {
-            return false;
+            StaticPropController prop = BackProps[y * 8 + x];
+            return prop != null && prop.PropType == PropType.Hole;
         }
 
         public bool IsMoveLocked(int x, int y)
         {
-            return false;
+            return !IsInside(x, y) || IsHole(x, y) || FrontProps[y * 8 + x] != null || DynamicProps[y * 8 + x] != null;
         }
 
         public bool CanInteract(int x, int y)
         {
-            return false;
+            return IsInside(x, y) && this[x, y] != null && this[x, y].IsIdle;
         }
 
         public bool CheckNeighbors(int x, int y, int groupId, bool checkCell)
         {
-            return false;
+            if (checkCell && Kind(x, y) != groupId)
+            {
+                return false;
+            }
+            return Count(x, y, 1, 0, groupId) + Count(x, y, -1, 0, groupId) >= 2 ||
+                   Count(x, y, 0, 1, groupId) + Count(x, y, 0, -1, groupId) >= 2;
+        }
+
+        public int Kind(int x, int y)
+        {
+            ItemController item = IsInside(x, y) ? this[x, y] : null;
+            return item == null || item.Effect == EffectType.MagicColor ? -1 : item.GroupId;
+        }
+
+        private int Count(int x, int y, int dx, int dy, int groupId)
+        {
+            int count = 0;
+            while (Kind(x + dx * (count + 1), y + dy * (count + 1)) == groupId)
+            {
+                count++;
+            }
+            return count;
         }
 
         public int CountBlockStats()

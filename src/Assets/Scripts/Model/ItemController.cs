@@ -1,4 +1,6 @@
 using Assets.Scripts.Common;
+using Assets.Scripts.Runtime;
+using GameModel;
 using UnityEngine;
 
 namespace Assets.Scripts.Model
@@ -10,8 +12,10 @@ namespace Assets.Scripts.Model
         public int GroupId;
         public int X;
         public int Y;
-        public GameModel.EffectType Effect;
+        public ItemView View;
 
+        private ItemView effectView;
+        private EffectType effect;
         private ItemState state;
 
         public ItemController(int groupId, GridModel grid, GameContext context)
@@ -21,6 +25,24 @@ namespace Assets.Scripts.Model
             Context = context;
         }
 
+        public EffectType Effect
+        {
+            get { return effect; }
+            set
+            {
+                effect = value;
+                if (View != null)
+                {
+                    ShowEffect();
+                }
+            }
+        }
+
+        public bool IsIdle
+        {
+            get { return state is ItemIdleState; }
+        }
+
         public void SetState(ItemState newState)
         {
             GenericState.SwitchState(ref state, newState);
@@ -28,11 +50,84 @@ namespace Assets.Scripts.Model
 
         public void Update(float deltaTime, float time)
         {
+            if (state != null)
+            {
+                state.Update(deltaTime);
+            }
         }
 
-        public static Vector3 PropPosition(GameModel.PropType propType)
+        public void TakeView(Vector3 position)
         {
-            return Vector3.zero;
+            View = MainModel.Instance.ItemPool.Pop();
+            View.Sprite.SetSprite(Context.MapItemStyles[GroupId].Sprite);
+            View.GameObject.SetActive(true);
+            ShowEffect();
+            SetPosition(position);
+            SetAlpha(1f);
+        }
+
+        public void SetPosition(Vector3 position)
+        {
+            View.Transform.localPosition = position;
+            if (effectView != null)
+            {
+                effectView.Transform.localPosition = position + new Vector3(0f, 0f, -0.1f);
+            }
+        }
+
+        public void SetAlpha(float alpha)
+        {
+            View.Sprite.color = new Color(1f, 1f, 1f, alpha);
+            if (effectView != null)
+            {
+                effectView.Sprite.color = View.Sprite.color;
+            }
+        }
+
+        private void ShowEffect()
+        {
+            if (effect != EffectType.None && effectView == null)
+            {
+                effectView = MainModel.Instance.EffectPool.Pop();
+                effectView.GameObject.SetActive(true);
+            }
+            if (effectView == null)
+            {
+                return;
+            }
+            if (effect == EffectType.None)
+            {
+                Release(effectView, MainModel.Instance.EffectPool);
+                effectView = null;
+                return;
+            }
+            effectView.Sprite.SetSprite(Context.MapEffectStyles[effect].Sprite);
+            SetPosition(View.Transform.localPosition);
+        }
+
+        public void ReleaseView()
+        {
+            if (View != null)
+            {
+                Release(View, MainModel.Instance.ItemPool);
+                View = null;
+            }
+            if (effectView != null)
+            {
+                Release(effectView, MainModel.Instance.EffectPool);
+                effectView = null;
+            }
+        }
+
+        private static void Release(ItemView view, ArrayStack<ItemView> pool)
+        {
+            view.GameObject.SetActive(false);
+            pool.Push(view);
+        }
+
+        public static Vector3 PropPosition(PropType propType)
+        {
+            return new Vector3(0f, 0f, (propType & (PropType.Block | PropType.Hole)) != 0 ? 0.2f : -0.2f);
         }
     }
 }

@@ -1,9 +1,36 @@
+using System.Collections.Generic;
+using Assets.Scripts.Model;
+using GameModel;
+using UnityEngine;
+
 namespace Assets.Scripts.Runtime
 {
     public class StartPlayingState : GameState
     {
+        private readonly int levelIndex;
+        private readonly bool resume;
+
         public StartPlayingState(int levelIndex, bool resume)
         {
+            this.levelIndex = levelIndex;
+            this.resume = resume;
+        }
+
+        public override void PostInitialize()
+        {
+            MainModel model = MainModel.Instance;
+            GameLevelModel level = model.Map.Levels[levelIndex];
+            GameStyleSpecific[] styles = model.ItemSetup.GameStyles;
+            GameContext context = new GameContext(styles[Mathf.Min(levelIndex / 35, styles.Length - 1)].GameStyle, level, levelIndex);
+            TutorialController.OnStart(context);
+
+            context.Player.CurrentGame = new GameData { SwapLimit = level.SwapLimit };
+            context.GenerateProps(0);
+            context.GenerateItems(new Dictionary<EffectType, int>());
+
+            model.PlayField.SetActive(true);
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
+            model.SetState(new PlayingState(context));
         }
     }
 }
