@@ -44,6 +44,22 @@ namespace Alchemia.Tests
             File.WriteAllText(SaveFile, json);
         }
 
+        public void SaveBoard(string level, int swaps, int field, string player, params string[] rows)
+        {
+            string[] cells = new string[64];
+            for (int i = 0; i < 64; i++)
+            {
+                string token = rows[7 - i / 8].Split(' ')[i % 8];
+                int props = 0;
+                foreach (char c in token.Substring(1))
+                {
+                    props |= "BLSWH".IndexOf(c) >= 0 ? 1 << "BLSWH".IndexOf(c) : 0;
+                }
+                cells[i] = "{\"GroupId\":" + ("ABCDEF".IndexOf(token[0]) + 1) + ",\"EffectType\":" + ("+-|*".IndexOfAny(token.ToCharArray()) + 1) + ",\"PropType\":" + props + "}";
+            }
+            Save("{\"Player\":{" + player + "\"SavedGames\":{\"" + level + "\":{\"SwapLimit\":" + swaps + ",\"FieldIndex\":" + field + ",\"Cells\":[" + string.Join(",", cells) + "]}}}}");
+        }
+
         public static string[,] Board(string output)
         {
             string[] rows = output.Substring(output.LastIndexOf("Board:")).Split('\n');

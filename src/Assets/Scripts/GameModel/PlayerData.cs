@@ -25,6 +25,20 @@ namespace GameModel
 
         public void UpdateCurrentGame(GridModel grid)
         {
+            for (int i = 0; i < CurrentGame.Cells.Length; i++)
+            {
+                ItemController item = grid.Items[i];
+                PropType props = PropType.None;
+                props |= grid.BackProps[i] != null ? grid.BackProps[i].PropType : PropType.None;
+                props |= grid.FrontProps[i] != null ? grid.FrontProps[i].PropType : PropType.None;
+                props |= grid.DynamicProps[i] != null ? grid.DynamicProps[i].PropType : PropType.None;
+                CurrentGame.Cells[i] = new SerializedCell
+                {
+                    GroupId = item != null ? item.GroupId : 0,
+                    EffectType = item != null ? item.Effect : EffectType.None,
+                    PropType = props
+                };
+            }
         }
 
         public void UpdateStats(bool victory, int score, int coins, int stars, bool usedPowers, int blocksLeft)

@@ -118,7 +118,13 @@ namespace Assets.Scripts.Model
 
         public int CountBlockStats()
         {
-            return 0;
+            int count = 0;
+            for (int i = 0; i < 64; i++)
+            {
+                count += (BackProps[i] != null && BackProps[i].PropType != PropType.Hole ? 1 : 0) +
+                         (FrontProps[i] != null ? 1 : 0) + (DynamicProps[i] != null ? 1 : 0);
+            }
+            return count;
         }
     }
 }

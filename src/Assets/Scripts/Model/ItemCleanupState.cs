@@ -5,5 +5,10 @@ namespace Assets.Scripts.Model
         public ItemCleanupState(ItemController item) : base(item)
         {
         }
+
+        public override void PostInitialize()
+        {
+            item.ReleaseView();
+        }
     }
 }

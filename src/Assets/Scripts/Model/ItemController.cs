@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Assets.Scripts.Common;
 using Assets.Scripts.Runtime;
 using GameModel;
@@ -5,7 +6,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.Model
 {
-    public class ItemController
+    public class ItemController : IUpdateItem
     {
         public readonly GridModel Grid;
         public readonly GameContext Context;
@@ -17,6 +18,7 @@ namespace Assets.Scripts.Model
         private ItemView effectView;
         private EffectType effect;
         private ItemState state;
+        private LinkedListNode<IUpdateItem> node;
 
         public ItemController(int groupId, GridModel grid, GameContext context)
         {
@@ -54,6 +56,33 @@ namespace Assets.Scripts.Model
             {
                 state.Update(deltaTime);
             }
+        }
+
+        public void Update(float deltaTime)
+        {
+            Update(deltaTime, Time.time);
+        }
+
+        public void Leave()
+        {
+            if (ReferenceEquals(Grid[X, Y], this))
+            {
+                Grid[X, Y] = null;
+            }
+            Context.ResetSelection(X, Y);
+            Grid.WorldVersion++;
+            node = Grid.UpdateList.AddLast(this);
+        }
+
+        public void Cleanup()
+        {
+            ReleaseView();
+            if (node != null)
+            {
+                Grid.UpdateList.Remove(node);
+                node = null;
+            }
+            state = null;
         }
 
         public void TakeView(Vector3 position)

@@ -15,5 +15,13 @@ namespace Assets.Scripts.Runtime
         public virtual void OnTouchDown(Vector2 pos)
         {
         }
+
+        public virtual void OnTouchMove(Vector2 pos)
+        {
+        }
+
+        public virtual void OnTouchUp(Vector2 pos)
+        {
+        }
     }
 }

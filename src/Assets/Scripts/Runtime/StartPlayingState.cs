@@ -24,9 +24,18 @@ namespace Assets.Scripts.Runtime
             GameContext context = new GameContext(styles[Mathf.Min(levelIndex / 35, styles.Length - 1)].GameStyle, level, levelIndex);
             TutorialController.OnStart(context);
 
-            context.Player.CurrentGame = new GameData { SwapLimit = level.SwapLimit };
-            context.GenerateProps(0);
-            context.GenerateItems(new Dictionary<EffectType, int>());
+            GameData saved;
+            if (resume && context.Player.SavedGames.TryGetValue(level.LevelId, out saved))
+            {
+                context.Player.CurrentGame = saved;
+                context.RestoreGameField();
+            }
+            else
+            {
+                context.Player.CurrentGame = new GameData { SwapLimit = level.SwapLimit };
+                context.GenerateProps(0);
+                context.GenerateItems(new Dictionary<EffectType, int>());
+            }
 
             model.PlayField.SetActive(true);
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
