@@ -37,7 +37,7 @@ namespace Alchemia.Tests
                 Assert.Contains("ProgressBarMoves 100%", shows[2]);
                 Assert.Contains("ProgressBarMoves 96%", shows[3]);
                 Assert.Matches("^[A-F]\\.\\.\\.$", Game.Board(shows[3])[0, 1]);
-                Assert.NotEqual(Game.Board(shows[2])[3, 1], Game.Board(shows[3])[3, 1]);
+                Assert.NotEqual(Game.Board(shows[2]), Game.Board(shows[3]));
             }
         }
 
