@@ -43,9 +43,7 @@ namespace Alchemia.Tests
         {
             using (Game game = new Game())
             {
-                string[] rows = (string[])PlayingTests.Rows.Clone();
-                rows[0] = "A B C D E F A B-";
-                game.SaveBoard("Level009", 20, 1, "\"LevelUnlocked\":10,", rows);
+                game.SaveBoard("Level009", 20, 1, "\"LevelUnlocked\":10,", PlayingTests.Layout("7,7,B- 5,5,DW 2,2,.H 0,1,AB 1,1,AL 3,1,A"));
                 string[] first = PlayingTests.Play(game, "9", "touch 150 250", "touch 210 250", "wait 16", "show", "quit");
                 string[] second = PlayingTests.Play(game, "9", "show", "key Escape", "click ButtonPauseQuit", "click ButtonPlay",
                     "click ButtonSelectChapter1", "click 9", "wait 3", "show");

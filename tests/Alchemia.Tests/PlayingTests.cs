@@ -6,19 +6,19 @@ namespace Alchemia.Tests
 {
     public class PlayingTests
     {
-        public static readonly string[] Rows =
-        {
-            "A B C D E F A BB",
-            "C D E F A B C D",
-            "E F A B C DW E F",
-            "A B C D E F A B",
-            "C D E F A B C D",
-            "E F .H B C D E F",
-            "AB AL C A E F A B",
-            "C D E F A B C D"
-        };
+        public static readonly string[] Rows = Layout("7,7,BB 5,5,DW 2,2,.H 0,1,AB 1,1,AL 3,1,A");
 
-        public static readonly string[] WinRows = Rows.Select(row => row.Replace("BB", "B").Replace("DW", "D").Replace("AL", "A")).ToArray();
+        public static readonly string[] WinRows = Layout("2,2,.H 0,1,AB 1,1,A 3,1,A");
+
+        public static string[] Layout(string cells)
+        {
+            string[][] rows = Enumerable.Range(0, 8).Select(r => Enumerable.Range(0, 8).Select(x => "ABCDEF"[(x + 2 * r) % 6].ToString()).ToArray()).ToArray();
+            foreach (string[] cell in cells.Split(' ').Select(cell => cell.Split(',')))
+            {
+                rows[7 - int.Parse(cell[1])][int.Parse(cell[0])] = cell[2];
+            }
+            return rows.Select(row => string.Join(" ", row)).ToArray();
+        }
 
         public static string[] Play(Game game, string level, params string[] commands)
         {
@@ -139,14 +139,15 @@ namespace Alchemia.Tests
         }
 
         [Fact]
-        public void ABoardWithNoMoveIsReplaced()
+        public void ABoardWithNoMoveIsReplacedKeepingItsBonuses()
         {
             using (Game game = new Game())
             {
-                game.SaveBoard("Level011", 25, 0, "\"LevelUnlocked\":10,", WinRows.Select(row => row.Replace("AB A C A", "AB B C D")).ToArray());
+                game.SaveBoard("Level011", 25, 0, "\"LevelUnlocked\":10,", Layout("2,2,.H 0,1,AB 7,7,B-"));
                 string[] shows = Play(game, "11", "wait 5", "show");
                 string[,] board = Game.Board(shows[1]);
-                Assert.NotEqual("A... B... C... D... E... F... A... B...", string.Join(" ", Enumerable.Range(0, 8).Select(x => board[x, 7])));
+                Assert.NotEqual("A... B... C... D... E... F... A... B-..", string.Join(" ", Enumerable.Range(0, 8).Select(x => board[x, 7])));
+                Assert.Single(board.Cast<string>(), cell => cell[1] == '-');
             }
         }
     }

@@ -14,6 +14,7 @@ namespace Assets.Scripts.Model
         public int X;
         public int Y;
         public ItemView View;
+        public bool Moved;
 
         private ItemView effectView;
         private EffectType effect;

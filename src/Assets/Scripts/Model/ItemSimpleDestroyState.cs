@@ -37,6 +37,10 @@ namespace Assets.Scripts.Model
             {
                 ClearProps(item.Context, item.X, item.Y, position);
             }
+            if (setOffEffect)
+            {
+                ItemDestroySelectionState.SetOff(item);
+            }
             if (score > 0)
             {
                 item.Context.AddScore(position, score);

@@ -92,13 +92,24 @@ namespace Assets.Scripts.Model
                 context.Player.CurrentGame.SwapLimit--;
                 grid.WorldVersion++;
                 context.SetMatchActionsProgress();
+                item.Moved = other.Moved = true;
                 item.SetState(new ItemIdleState(item));
                 other.SetState(new ItemIdleState(other));
+                SetOffMagic(item, other);
+                SetOffMagic(other, item);
                 TutorialController.OnSwapEnd(context);
             }
             else
             {
                 Exchange(item, other, true);
+            }
+        }
+
+        private static void SetOffMagic(ItemController magic, ItemController other)
+        {
+            if (magic.Effect == EffectType.MagicColor)
+            {
+                magic.SetState(new ItemDestroySelectionState(magic, other.GroupId));
             }
         }
 

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Runtime;
+using GameModel;
 using UnityEngine;
 
 namespace Assets.Scripts.Model
@@ -32,18 +35,58 @@ namespace Assets.Scripts.Model
 
         private bool DestroyMatches()
         {
-            bool[] destroyed = new bool[64];
-            bool any = false;
+            List<(CountResult Result, int Line, bool Horizontal)> runs = new List<(CountResult, int, bool)>();
             for (int line = 0; line < 8; line++)
             {
-                any |= DestroyRuns(line, true, destroyed) | DestroyRuns(line, false, destroyed);
+                FindRuns(line, true, runs);
+                FindRuns(line, false, runs);
             }
-            return any;
+            if (runs.Count == 0)
+            {
+                return false;
+            }
+
+            bool[] taken = new bool[64];
+            MergePatterns(taken);
+            foreach ((CountResult Result, int Line, bool Horizontal) run in runs)
+            {
+                List<int> cells = new List<int>();
+                for (int position = run.Result.MinIndex; position <= run.Result.MaxIndex; position++)
+                {
+                    cells.Add(run.Horizontal ? run.Line * 8 + position : position * 8 + run.Line);
+                }
+                if (run.Result.ComboLevel >= Constants.LineCombo && cells.TrueForAll(cell => !taken[cell]))
+                {
+                    EffectType effect = run.Result.ComboLevel >= 5 && TutorialController.IsMagicAllowed(context) ? EffectType.MagicColor
+                        : run.Horizontal ? EffectType.BonusHorizontal : EffectType.BonusVertical;
+                    Merge(cells, cells[run.Result.GenerateSwapIndex() - run.Result.MinIndex], effect, taken);
+                }
+
+                DestroyResult result = new DestroyResult();
+                foreach (int cell in cells)
+                {
+                    result += new DestroyResult(1, GridModel.WorldPos(cell % 8, cell / 8));
+                    if (!taken[cell])
+                    {
+                        taken[cell] = true;
+                        grid.Items[cell].SetState(new ItemSimpleDestroyState(grid.Items[cell], Constants.DestroyDelay, true, true, 0));
+                    }
+                }
+                context.AddScore(result.AveragePosition, result.Count);
+            }
+
+            foreach (ItemController item in grid.Items)
+            {
+                if (item != null)
+                {
+                    item.Moved = false;
+                }
+            }
+            return true;
         }
 
-        private bool DestroyRuns(int line, bool horizontal, bool[] destroyed)
+        private void FindRuns(int line, bool horizontal, List<(CountResult, int, bool)> runs)
         {
-            bool any = false;
             int start = 0;
             for (int i = 1; i <= 8; i++)
             {
@@ -54,12 +97,17 @@ namespace Assets.Scripts.Model
                 }
                 if (kind != -1 && i - start >= 3)
                 {
-                    DestroyRun(line, start, i - start, horizontal, destroyed);
-                    any = true;
+                    CountResult result = new CountResult(i - start) { MinIndex = start, MaxIndex = i - 1 };
+                    for (int position = start; position < i; position++)
+                    {
+                        ItemController item = horizontal ? grid[position, line] : grid[line, position];
+                        result.HasSpecial |= item.Effect != EffectType.None;
+                        result.SwapIndex = item.Moved ? position : result.SwapIndex;
+                    }
+                    runs.Add((result, line, horizontal));
                 }
                 start = i;
             }
-            return any;
         }
 
         private int Kind(int line, int position, bool horizontal)
@@ -67,20 +115,63 @@ namespace Assets.Scripts.Model
             return horizontal ? grid.Kind(position, line) : grid.Kind(line, position);
         }
 
-        private void DestroyRun(int line, int start, int count, bool horizontal, bool[] destroyed)
+        private void MergePatterns(bool[] taken)
         {
-            DestroyResult result = new DestroyResult();
-            for (int position = start; position < start + count; position++)
+            foreach (int[] pattern in Pattern.AllL.Concat(Pattern.AllT))
             {
-                ItemController item = horizontal ? grid[position, line] : grid[line, position];
-                result += new DestroyResult(1, GridModel.WorldPos(item.X, item.Y));
-                if (!destroyed[item.Y * 8 + item.X])
+                for (int i = 0; i < 64; i++)
                 {
-                    destroyed[item.Y * 8 + item.X] = true;
-                    item.SetState(new ItemSimpleDestroyState(item, Constants.DestroyDelay, true, true, 0));
+                    int kind = grid.Kind(i % 8, i / 8);
+                    List<int> cells = new List<int>();
+                    for (int j = 0; j < pattern.Length; j += 2)
+                    {
+                        int x = i % 8 + pattern[j];
+                        int y = i / 8 + pattern[j + 1];
+                        if (kind == -1 || grid.Kind(x, y) != kind || taken[y * 8 + x] || grid[x, y].Effect != EffectType.None)
+                        {
+                            break;
+                        }
+                        cells.Add(y * 8 + x);
+                    }
+                    if (cells.Count == 5)
+                    {
+                        Merge(cells, cells[Junction(pattern)], EffectType.NearbyBonus3X3, taken);
+                    }
                 }
             }
-            context.AddScore(result.AveragePosition, result.Count);
+        }
+
+        private static int Junction(int[] pattern)
+        {
+            for (int i = 0; i < pattern.Length; i += 2)
+            {
+                int row = 0;
+                int column = 0;
+                for (int j = 0; j < pattern.Length; j += 2)
+                {
+                    row += pattern[j + 1] == pattern[i + 1] ? 1 : 0;
+                    column += pattern[j] == pattern[i] ? 1 : 0;
+                }
+                if (row == 3 && column == 3)
+                {
+                    return i / 2;
+                }
+            }
+            return 0;
+        }
+
+        private void Merge(List<int> cells, int target, EffectType effect, bool[] taken)
+        {
+            ItemController bonus = grid.Items[target];
+            foreach (int cell in cells)
+            {
+                taken[cell] = true;
+                if (cell != target)
+                {
+                    grid.Items[cell].SetState(new ItemMergeState(grid.Items[cell], bonus));
+                }
+            }
+            bonus.Effect = effect;
         }
 
         private bool FillGaps()
