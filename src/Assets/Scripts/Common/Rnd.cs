@@ -9,9 +9,9 @@ namespace Assets.Scripts.Common
         private static readonly Dictionary<TutorialType, int> TutorialSeeds = new Dictionary<TutorialType, int>
         {
             { TutorialType.TutorialMove, 1 },
-            { TutorialType.TutorialLock, 2 },
+            { TutorialType.TutorialLock, 14 },
             { TutorialType.TutorialSpider, 3 },
-            { TutorialType.TutorialPower, 4 }
+            { TutorialType.TutorialPower, 44 }
         };
 
         private static Random random = new Random();

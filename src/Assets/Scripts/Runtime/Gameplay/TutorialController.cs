@@ -194,6 +194,9 @@ namespace Assets.Scripts.Runtime
 
         static void ShowSelection(GameContext context, int x, int y)
         {
+            context.SetSelection(new Point(x, y));
+            MainModel.Instance.Selection.transform.localPosition = GridModel.WorldPos(x, y);
+            MainModel.Instance.Selection.gameObject.SetActive(true);
         }
 
         public static void OnSwapBegin(GameContext context)
