@@ -40,7 +40,7 @@ namespace Example
                     Listen(rest, l => l.onClick);
                     break;
                 case "submit":
-                    Listen(rest, l => l.onSubmit);
+                    Listen(rest, l => l.GetComponent<UIInput>() is UIInput input && !input.enabled ? null : l.onSubmit);
                     break;
                 case "type":
                     Type(words[1], rest.Substring(words[1].Length).Trim());

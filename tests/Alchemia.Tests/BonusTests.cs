@@ -33,7 +33,7 @@ namespace Alchemia.Tests
             using (Game game = new Game())
             {
                 game.SaveBoard("Level011", 25, 0, Open, PlayingTests.Layout("1,1,A" + bonus + " 7,1,BB 1,7,BB 0,0,CB"));
-                string[] shows = PlayingTests.Play(game, "11", "touch 150 250", "touch 150 310", "wait 3", "show");
+                string[] shows = PlayingTests.Play(game, "11", "touch 150 250", "touch 150 310", "wait 1", "show");
                 Assert.Contains("Sound: Blast\nSound: Block Break\n", shows[0]);
                 string[,] board = Game.Board(shows[1]);
                 Assert.Equal(2, new[] { board[7, 1], board[1, 7], board[0, 0] }.Count(cell => cell.EndsWith("B")));
@@ -61,7 +61,7 @@ namespace Alchemia.Tests
             using (Game game = new Game())
             {
                 game.SaveBoard("Level011", 25, 0, Open, PlayingTests.Layout("1,1,A- 3,1,A 6,1,A| 6,7,AB 7,7,BB"));
-                string[] shows = PlayingTests.Play(game, "11", "touch 150 250", "touch 150 310", "wait 3", "show");
+                string[] shows = PlayingTests.Play(game, "11", "touch 150 250", "touch 150 310", "wait 1.3", "show");
                 string[,] board = Game.Board(shows[1]);
                 Assert.EndsWith(".", board[6, 7]);
                 Assert.EndsWith("B", board[7, 7]);

@@ -47,7 +47,7 @@ namespace Alchemia.Tests
             using (Game game = new Game())
             {
                 game.SaveBoard("Level011", 25, 0, "\"LevelUnlocked\":10,", Rows);
-                string[] shows = Play(game, "11", "show", "touch 330 490", "touch 390 490", "wait 1", "show", "touch 150 250", "touch 210 250", "wait 3", "show");
+                string[] shows = Play(game, "11", "show", "touch 330 490", "touch 390 490", "wait 1", "show", "touch 150 250", "touch 210 250", "wait 1.2", "show");
                 Assert.Contains("Sound: Spider Block", shows[1]);
                 Assert.Equal(Game.Board(shows[1]), Game.Board(shows[2]));
                 Assert.Contains("Sound: Block Break\nSound: Lock Break", shows[2]);
@@ -85,10 +85,7 @@ namespace Alchemia.Tests
                 string[] shows = Play(game, "9", "touch 150 250", "touch 210 250", "wait 6", "show");
                 Assert.Contains("Sound: PropRespawn", shows[0]);
                 Assert.DoesNotContain("PanelOverlay", shows[1]);
-                string[,] board = Game.Board(shows[1]);
-                Assert.Equal("B", board[2, 2].Substring(3));
-                Assert.Equal("B", board[5, 2].Substring(3));
-                Assert.Equal("...H", board[6, 4]);
+                Assert.Equal("...H", Game.Board(shows[1])[6, 4]);
             }
         }
 

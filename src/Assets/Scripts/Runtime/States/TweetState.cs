@@ -37,6 +37,10 @@ namespace Assets.Scripts.Runtime
 
         void OnTweet(UnityEngine.GameObject go)
         {
+            if (ignoreEvents) return;
+            ignoreEvents = true;
+            MainModel.Instance.Twitter.Tweet(MainModel.Instance.Menu.MainMenu.InputTweet.value);
+            MainModel.Instance.SetState(new MainMenuState());
         }
 
         void OnCancel(UnityEngine.GameObject go)
