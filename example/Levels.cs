@@ -13,7 +13,7 @@ namespace Example
             Field(locks: new[] { 5, 2, 2, 2, 3, 6, 4, 6 }),
             Field(spiders: new[] { 2, 2, 5, 2 }),
             Field(stones: new[] { 5, 2, 2, 5 }),
-            Field(blocks: new[] { 2, 2, 5, 2 }, holes: new[] { 6, 4 })
+            Field(blocks: new[] { 2, 2, 5, 2, 0, 7, 7, 7 }, holes: new[] { 6, 4 })
         };
 
         public static GameLevelModel[] Create(GameObject holder)

@@ -156,7 +156,7 @@ namespace Example
         {
             T binding = new T();
             GameObject group = UIRoot;
-            foreach (FieldInfo field in typeof(T).GetFields().Where(f => !f.IsNotSerialized && f.Name != "ButtonLevelPrefab"))
+            foreach (FieldInfo field in typeof(T).GetFields().Where(f => !f.IsDefined(typeof(NonSerializedAttribute)) && f.Name != "ButtonLevelPrefab"))
             {
                 Type type = field.FieldType;
                 if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type) && !type.IsArray)

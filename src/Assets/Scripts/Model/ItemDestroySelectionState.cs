@@ -9,14 +9,14 @@ namespace Assets.Scripts.Model
         private readonly int groupId;
         private float delay = Constants.MagicDestroyDelay;
 
-        public ItemDestroySelectionState(ItemController item, int groupId) : base(item)
+        public ItemDestroySelectionState(ItemController item, int groupId) : base(item, true)
         {
             this.groupId = groupId;
         }
 
         public override void PostInitialize()
         {
-            item.Grid.Busy();
+            base.PostInitialize();
             Play(item.Context, EffectType.MagicColor, GridModel.WorldPos(item.X, item.Y));
             foreach (ItemController target in item.Grid.Items)
             {
@@ -34,11 +34,6 @@ namespace Assets.Scripts.Model
             {
                 item.SetState(new ItemSimpleDestroyState(item, 0f, true, false, 1));
             }
-        }
-
-        public override void Destroy()
-        {
-            item.Grid.Ready();
         }
 
         public static void SetOff(ItemController item)

@@ -6,14 +6,14 @@ namespace Assets.Scripts.Model
     {
         private readonly int spawnRow;
 
-        public ItemFallState(ItemController item, int spawnRow) : base(item)
+        public ItemFallState(ItemController item, int spawnRow) : base(item, true)
         {
             this.spawnRow = spawnRow;
         }
 
         public override void PostInitialize()
         {
-            item.Grid.Busy();
+            base.PostInitialize();
             if (item.View == null)
             {
                 item.TakeView(GridModel.WorldPos(item.X, spawnRow));
@@ -29,11 +29,6 @@ namespace Assets.Scripts.Model
             {
                 item.SetState(new ItemIdleState(item));
             }
-        }
-
-        public override void Destroy()
-        {
-            item.Grid.Ready();
         }
     }
 }

@@ -7,13 +7,13 @@ namespace Assets.Scripts.Model
         private float delay;
         private float time;
 
-        public ItemInitializeState(ItemController item) : base(item)
+        public ItemInitializeState(ItemController item) : base(item, true)
         {
         }
 
         public override void PostInitialize()
         {
-            item.Grid.Busy();
+            base.PostInitialize();
             item.TakeView(GridModel.WorldPos(item.X, item.Y));
             item.SetAlpha(0f);
             delay = Constants.ItemFirstRespawnDelay + item.Y * Constants.ItemFirstRespawnDelayByRow;
@@ -32,11 +32,6 @@ namespace Assets.Scripts.Model
             {
                 item.SetState(new ItemIdleState(item));
             }
-        }
-
-        public override void Destroy()
-        {
-            item.Grid.Ready();
         }
     }
 }

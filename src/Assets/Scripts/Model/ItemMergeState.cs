@@ -7,14 +7,9 @@ namespace Assets.Scripts.Model
         private readonly ItemController target;
         private float delay = Constants.MergeDelay;
 
-        public ItemMergeState(ItemController item, ItemController target) : base(item)
+        public ItemMergeState(ItemController item, ItemController target) : base(item, true)
         {
             this.target = target;
-        }
-
-        public override void PostInitialize()
-        {
-            item.Grid.Busy();
         }
 
         public override void Update(float deltaTime)
@@ -31,11 +26,6 @@ namespace Assets.Scripts.Model
             {
                 item.SetState(new ItemSimpleDestroyState(item, 0f, true, false, 0));
             }
-        }
-
-        public override void Destroy()
-        {
-            item.Grid.Ready();
         }
     }
 }

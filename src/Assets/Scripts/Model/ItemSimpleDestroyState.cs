@@ -11,17 +11,12 @@ namespace Assets.Scripts.Model
         private readonly int score;
         private float delay;
 
-        public ItemSimpleDestroyState(ItemController item, float delay, bool clearProps, bool setOffEffect, int score) : base(item)
+        public ItemSimpleDestroyState(ItemController item, float delay, bool clearProps, bool setOffEffect, int score) : base(item, true)
         {
             this.delay = delay;
             this.clearProps = clearProps;
             this.setOffEffect = setOffEffect;
             this.score = score;
-        }
-
-        public override void PostInitialize()
-        {
-            item.Grid.Busy();
         }
 
         public override void Update(float deltaTime)
@@ -47,11 +42,6 @@ namespace Assets.Scripts.Model
             }
             MainModel.Instance.ItemWipePool.Play(position);
             item.SetState(new ItemDiscardState(item));
-        }
-
-        public override void Destroy()
-        {
-            item.Grid.Ready();
         }
 
         private static void ClearProps(GameContext context, int x, int y, Vector3 position)

@@ -10,7 +10,7 @@ namespace Assets.Scripts.Model
         private readonly bool leader;
         private readonly bool back;
 
-        private ItemSwapState(ItemController item, ItemController other, bool leader, bool back) : base(item)
+        private ItemSwapState(ItemController item, ItemController other, bool leader, bool back) : base(item, leader)
         {
             this.other = other;
             this.leader = leader;
@@ -54,22 +54,6 @@ namespace Assets.Scripts.Model
             first.Grid[x, y] = second;
             first.SetState(new ItemSwapState(first, second, true, back));
             second.SetState(new ItemSwapState(second, first, false, back));
-        }
-
-        public override void PostInitialize()
-        {
-            if (leader)
-            {
-                item.Grid.Busy();
-            }
-        }
-
-        public override void Destroy()
-        {
-            if (leader)
-            {
-                item.Grid.Ready();
-            }
         }
 
         public override void Update(float deltaTime)
