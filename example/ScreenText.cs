@@ -51,7 +51,8 @@ namespace Example
             UICenterOnChild center = node.GetComponent<UICenterOnChild>();
             if (label != null)
             {
-                text += " \"" + label.text + "\"";
+                Color32 color = new Color32((byte)(label.color.r * 255), (byte)(label.color.g * 255), (byte)(label.color.b * 255), 255);
+                text += " \"" + label.text + "\"" + (color.r + color.g + color.b == 765 ? "" : " #" + color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2"));
             }
             if (sprite != null && sprite.spriteName.Length > 0 && sprite.spriteName != node.name)
             {

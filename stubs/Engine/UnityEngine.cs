@@ -359,7 +359,7 @@ namespace UnityEngine
 
     public static class PlayerLoop
     {
-        public const float FrameTime = 1f / 60f;
+        private const float FrameTime = 1f / 60f;
 
         public static void LoadScene(Action build)
         {
