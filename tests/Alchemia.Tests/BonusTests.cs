@@ -9,7 +9,7 @@ namespace Alchemia.Tests
 
         [Theory]
         [InlineData("11", "1,1,A 3,1,A", "150 250 150 310", 2, 1, "A-")]
-        [InlineData("11", "1,0,A 1,1,A 1,3,A", "90 310 150 310", 1, 0, "A|")]
+        [InlineData("11", "1,0,A 1,1,A 1,3,A", "90 310 150 310", 1, 2, "A|")]
         [InlineData("11", "2,1,A 4,1,A 5,1,A 6,1,C 3,2,A 3,3,A", "150 250 210 250", 3, 1, "A+")]
         [InlineData("11", "1,1,A 3,1,A 4,1,A", "150 250 150 310", 2, 1, "A*")]
         [InlineData("3", "1,1,A 3,1,A 4,1,A", "150 250 150 310", 2, 1, "A-")]
@@ -19,7 +19,7 @@ namespace Alchemia.Tests
             {
                 game.SaveBoard("Level0" + level.PadLeft(2, '0'), 25, 0, Open, PlayingTests.Layout(cells + " 7,7,BB"));
                 string[] touches = swap.Split(' ');
-                string[] shows = PlayingTests.Play(game, level, "touch " + touches[0] + " " + touches[1], "touch " + touches[2] + " " + touches[3], "wait 1.5", "show");
+                string[] shows = PlayingTests.Play(game, level, "touch " + touches[0] + " " + touches[1], "touch " + touches[2] + " " + touches[3], "wait 0.6", "show");
                 Assert.Equal(bonus + "..", Game.Board(shows[1])[x, y]);
             }
         }

@@ -51,6 +51,7 @@ namespace Alchemia.Tests
                 Assert.Contains("Sound: Spider Block", shows[1]);
                 Assert.Equal(Game.Board(shows[1]), Game.Board(shows[2]));
                 Assert.Contains("Sound: Block Break\nSound: Lock Break", shows[2]);
+                Assert.DoesNotContain("Selection (", shows[2]);
                 string[,] board = Game.Board(shows[3]);
                 Assert.Matches("^[A-F]\\.\\.\\.$", board[1, 1]);
                 Assert.Equal("...H", board[2, 2]);
@@ -124,14 +125,16 @@ namespace Alchemia.Tests
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void AHintShowsAfterTenQuietSecondsOnlyWithHintsOn(bool hintsOn)
+        public void AHintShowsAfterTenQuietSecondsOnlyWithHintsOnAndGoesWithASwapOrANewStart(bool hintsOn)
         {
             using (Game game = new Game())
             {
-                game.Save("{\"Player\":{\"HintsOn\":" + hintsOn.ToString().ToLower() + ",\"LevelUnlocked\":10}}");
-                string[] shows = Play(game, "11", "wait 4", "show", "wait 4", "show");
+                game.SaveBoard("Level011", 25, 0, "\"HintsOn\":" + hintsOn.ToString().ToLower() + ",\"LevelUnlocked\":10,", Layout("1,1,A 3,1,A 5,5,F 6,6,F 7,7,BB"));
+                string[] shows = Play(game, "11", "wait 4", "show", "wait 4", "show", "touch 390 550", "touch 330 550", "wait 1", "show",
+                    "wait 11", "key Escape", "click ButtonPauseQuit", "click ButtonPlay", "click ButtonSelectChapter1", "click 11", "wait 3", "show");
                 Assert.DoesNotContain("Hint (", shows[1]);
-                Assert.Equal(hintsOn, shows[2].Contains("Hint ("));
+                Assert.Equal(hintsOn, shows[2].Contains("Hint (3,1)"));
+                Assert.DoesNotContain("Hint (", shows[3] + shows[4]);
             }
         }
 

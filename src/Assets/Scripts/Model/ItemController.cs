@@ -105,6 +105,13 @@ namespace Assets.Scripts.Model
             }
         }
 
+        public bool MoveTowards(Vector3 target, float velocity, float deltaTime)
+        {
+            Vector3 position = Vector3.MoveTowards(View.Transform.localPosition, target, velocity * deltaTime);
+            SetPosition(position);
+            return (position - target).magnitude < 1e-4f;
+        }
+
         public void SetAlpha(float alpha)
         {
             View.Sprite.color = new Color(1f, 1f, 1f, alpha);
@@ -123,12 +130,6 @@ namespace Assets.Scripts.Model
             }
             if (effectView == null)
             {
-                return;
-            }
-            if (effect == EffectType.None)
-            {
-                Release(effectView, MainModel.Instance.EffectPool);
-                effectView = null;
                 return;
             }
             effectView.Sprite.SetSprite(Context.MapEffectStyles[effect].Sprite);

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Assets.Scripts.Model
 {
     public class ItemFallState : ItemState
@@ -22,10 +20,7 @@ namespace Assets.Scripts.Model
 
         public override void Update(float deltaTime)
         {
-            Vector3 target = GridModel.WorldPos(item.X, item.Y);
-            Vector3 position = Vector3.MoveTowards(item.View.Transform.localPosition, target, Constants.ItemFallVelocity * deltaTime);
-            item.SetPosition(position);
-            if ((position - target).magnitude < 1e-4f)
+            if (item.MoveTowards(GridModel.WorldPos(item.X, item.Y), Constants.ItemFallVelocity, deltaTime))
             {
                 item.SetState(new ItemIdleState(item));
             }

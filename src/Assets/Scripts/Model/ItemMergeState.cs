@@ -4,12 +4,12 @@ namespace Assets.Scripts.Model
 {
     public class ItemMergeState : ItemState
     {
-        private readonly ItemController target;
+        private readonly Vector3 destination;
         private float delay = Constants.MergeDelay;
 
         public ItemMergeState(ItemController item, ItemController target) : base(item, true)
         {
-            this.target = target;
+            destination = GridModel.WorldPos(target.X, target.Y);
         }
 
         public override void Update(float deltaTime)
@@ -19,10 +19,7 @@ namespace Assets.Scripts.Model
             {
                 return;
             }
-            Vector3 destination = target.View.Transform.localPosition;
-            Vector3 position = Vector3.MoveTowards(item.View.Transform.localPosition, destination, Constants.ItemMergeVelocity * deltaTime);
-            item.SetPosition(position);
-            if ((position - destination).magnitude < 1e-4f)
+            if (item.MoveTowards(destination, Constants.ItemMergeVelocity, deltaTime))
             {
                 item.SetState(new ItemSimpleDestroyState(item, 0f, true, false, 0));
             }

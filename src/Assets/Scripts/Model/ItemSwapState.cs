@@ -1,6 +1,5 @@
 using Assets.Scripts.Runtime;
 using GameModel;
-using UnityEngine;
 
 namespace Assets.Scripts.Model
 {
@@ -29,10 +28,12 @@ namespace Assets.Scripts.Model
             {
                 Block(grid, first);
                 Block(grid, second);
+                context.ResetSelection(context.Selection.X, context.Selection.Y);
                 return;
             }
 
             context.ResetSelection(context.Selection.X, context.Selection.Y);
+            context.ResetHint();
             TutorialController.OnSwapBegin(context);
             Exchange(first, second, false);
         }
@@ -99,10 +100,7 @@ namespace Assets.Scripts.Model
 
         private static bool Slide(ItemController item, float deltaTime)
         {
-            Vector3 target = GridModel.WorldPos(item.X, item.Y);
-            Vector3 position = Vector3.MoveTowards(item.View.Transform.localPosition, target, Constants.ItemMoveVelocity * deltaTime);
-            item.SetPosition(position);
-            return (position - target).magnitude < 1e-4f;
+            return item.MoveTowards(GridModel.WorldPos(item.X, item.Y), Constants.ItemMoveVelocity, deltaTime);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Assets.Scripts.Runtime;
 using GameModel;
 using UnityEngine;
@@ -35,7 +34,7 @@ namespace Assets.Scripts.Model
 
         private bool DestroyMatches()
         {
-            List<(CountResult Result, int Line, bool Horizontal)> runs = new List<(CountResult, int, bool)>();
+            List<Run> runs = new List<Run>();
             for (int line = 0; line < 8; line++)
             {
                 FindRuns(line, true, runs);
@@ -47,15 +46,19 @@ namespace Assets.Scripts.Model
             }
 
             bool[] taken = new bool[64];
-            MergePatterns(taken);
-            foreach ((CountResult Result, int Line, bool Horizontal) run in runs)
+            MergePatterns(Pattern.AllL, taken);
+            MergePatterns(Pattern.AllT, taken);
+            foreach (Run run in runs)
             {
                 List<int> cells = new List<int>();
+                bool free = true;
                 for (int position = run.Result.MinIndex; position <= run.Result.MaxIndex; position++)
                 {
-                    cells.Add(run.Horizontal ? run.Line * 8 + position : position * 8 + run.Line);
+                    int cell = run.Horizontal ? run.Line * 8 + position : position * 8 + run.Line;
+                    cells.Add(cell);
+                    free &= !taken[cell];
                 }
-                if (run.Result.ComboLevel >= Constants.LineCombo && cells.TrueForAll(cell => !taken[cell]))
+                if (run.Result.ComboLevel >= Constants.LineCombo && free)
                 {
                     EffectType effect = run.Result.ComboLevel >= 5 && TutorialController.IsMagicAllowed(context) ? EffectType.MagicColor
                         : run.Horizontal ? EffectType.BonusHorizontal : EffectType.BonusVertical;
@@ -85,7 +88,7 @@ namespace Assets.Scripts.Model
             return true;
         }
 
-        private void FindRuns(int line, bool horizontal, List<(CountResult, int, bool)> runs)
+        private void FindRuns(int line, bool horizontal, List<Run> runs)
         {
             int start = 0;
             for (int i = 1; i <= 8; i++)
@@ -104,7 +107,7 @@ namespace Assets.Scripts.Model
                         result.HasSpecial |= item.Effect != EffectType.None;
                         result.SwapIndex = item.Moved ? position : result.SwapIndex;
                     }
-                    runs.Add((result, line, horizontal));
+                    runs.Add(new Run { Result = result, Line = line, Horizontal = horizontal });
                 }
                 start = i;
             }
@@ -115,9 +118,9 @@ namespace Assets.Scripts.Model
             return horizontal ? grid.Kind(position, line) : grid.Kind(line, position);
         }
 
-        private void MergePatterns(bool[] taken)
+        private void MergePatterns(int[][] patterns, bool[] taken)
         {
-            foreach (int[] pattern in Pattern.AllL.Concat(Pattern.AllT))
+            foreach (int[] pattern in patterns)
             {
                 for (int i = 0; i < 64; i++)
                 {
@@ -203,16 +206,24 @@ namespace Assets.Scripts.Model
                         continue;
                     }
                     any = true;
-                    ItemController item = read < column.Count ? grid[x, column[read]] : context.CreateRandomItem(x, column[write]);
-                    if (read < column.Count)
+                    bool created = read == column.Count;
+                    ItemController item = created ? context.CreateRandomItem(x, column[write]) : grid[x, column[read]];
+                    if (!created)
                     {
                         grid[x, column[read++]] = null;
                         grid[x, column[write]] = item;
                     }
-                    item.SetState(new ItemFallState(item, spawnRow++));
+                    item.SetState(new ItemFallState(item, created ? spawnRow++ : spawnRow));
                 }
             }
             return any;
+        }
+
+        private class Run
+        {
+            public CountResult Result;
+            public int Line;
+            public bool Horizontal;
         }
     }
 }

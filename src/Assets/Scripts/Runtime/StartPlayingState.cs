@@ -20,8 +20,8 @@ namespace Assets.Scripts.Runtime
         {
             MainModel model = MainModel.Instance;
             GameLevelModel level = model.Map.Levels[levelIndex];
-            GameStyleSpecific[] styles = model.ItemSetup.GameStyles;
-            GameContext context = new GameContext(styles[Mathf.Min(levelIndex / 35, styles.Length - 1)].GameStyle, level, levelIndex);
+            GameContext context = new GameContext(model.ItemSetup.GameStyles[0].GameStyle, level, levelIndex);
+            context.ResetHint();
             TutorialController.OnStart(context);
 
             GameData saved;
