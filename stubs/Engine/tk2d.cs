@@ -18,7 +18,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 {
     public const float ClipTime = 0.5f;
 
-    public string clipName = "";
     private float endTime = -1f;
 
     public bool Playing
@@ -28,7 +27,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
     public void Play(string clip)
     {
-        clipName = clip;
         endTime = Time.time + ClipTime;
     }
 }

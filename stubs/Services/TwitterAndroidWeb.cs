@@ -16,14 +16,15 @@ namespace Assets.Scripts.Runtime
 
         public void SignIn()
         {
-            if (callback != null)
-            {
-                callback.SetSubmitStatus(false);
-            }
+            callback.SetSubmitStatus(false);
         }
 
         public void AuthCallback(string url)
         {
+            if (callback == null)
+            {
+                return;
+            }
             if (url != null && url.Contains("oauth_verifier"))
             {
                 callback.SetSubmitStatus(true);
@@ -36,7 +37,10 @@ namespace Assets.Scripts.Runtime
 
         public void AuthCancel()
         {
-            callback.OnAuthCancel();
+            if (callback != null)
+            {
+                callback.OnAuthCancel();
+            }
         }
 
         public void Tweet(string text)
