@@ -30,7 +30,6 @@ namespace Alchemia.Tests
         [InlineData(2, "210 370 150 370", "Locked items can't move but still match.", "Match the last locked item to win.")]
         [InlineData(3, "390 550 450 550", "A spider holds its item in place. Match it to chase the spider away.", "Clear the last spider to win.")]
         [InlineData(4, "210 430 210 370", "Line up four to make a bonus item.", "Stones fall apart when their item is matched.")]
-        [InlineData(8, "0 0 0 0", "Holes stay empty: items fall past them.", "Holes stay empty: items fall past them.")]
         public void EachTutorialLevelTeachesItsSwapOnItsOwnBoard(int level, string swap, string first, string next)
         {
             using (Game game = new Game())
@@ -42,6 +41,17 @@ namespace Alchemia.Tests
                 Assert.Contains("Label \"" + first + "\"", shows[1]);
                 Assert.Contains("Label \"" + next + "\"", shows[2]);
                 Assert.Equal(level == 4, Game.Board(shows[2]).Cast<string>().Any(cell => cell[1] == '-' || cell[1] == '|'));
+            }
+        }
+
+        [Fact]
+        public void LevelEightShowsThatHolesStayEmpty()
+        {
+            using (Game game = new Game())
+            {
+                game.Save("{\"Player\":{\"LevelUnlocked\":7}}");
+                string shown = game.Play("click ButtonPlay", "click ButtonSelectChapter1", "click 8", "wait 4", "show");
+                Assert.Contains("Label \"Holes stay empty: items fall past them.\"", shown);
             }
         }
 
