@@ -24,15 +24,14 @@ namespace Assets.Scripts.Model
             {
                 return;
             }
+            context.ResetSelection(context.Selection.X, context.Selection.Y);
             if (grid.IsMoveLocked(first.X, first.Y) || grid.IsMoveLocked(second.X, second.Y))
             {
                 Block(grid, first);
                 Block(grid, second);
-                context.ResetSelection(context.Selection.X, context.Selection.Y);
                 return;
             }
 
-            context.ResetSelection(context.Selection.X, context.Selection.Y);
             context.ResetHint();
             TutorialController.OnSwapBegin(context);
             Exchange(first, second, false);
