@@ -24,6 +24,8 @@ namespace Assets.Scripts.Runtime.Story
             {
                 int levelIndex = chapter * 35 + i;
                 MapButtonBinding button = binding.Buttons[i];
+                button.GameObject.SetActive(levelIndex < MainModel.Instance.Map.Count);
+                if (levelIndex >= MainModel.Instance.Map.Count) continue;
                 int stars;
                 player.LevelStars.TryGetValue(MainModel.Instance.Map.Levels[levelIndex].LevelId, out stars);
                 button.Label.text = (levelIndex + 1).ToString();
