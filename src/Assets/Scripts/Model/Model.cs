@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Assets.Scripts.Common;
 using Assets.Scripts.Runtime;
 using UnityEngine;
@@ -86,7 +87,7 @@ namespace Assets.Scripts.Model
 			Count = r1.Count + r2.Count;
 			if (r1.MinIndex != -1 && r2.MinIndex != -1)
 			{
-				MinIndex = global::UnityEngine.Mathf.Min(r1.MinIndex, r2.MinIndex);
+				MinIndex = Mathf.Min(r1.MinIndex, r2.MinIndex);
 			}
 			else if (r1.MinIndex != -1)
 			{
@@ -103,7 +104,7 @@ namespace Assets.Scripts.Model
 			}
 			if (r1.MaxIndex != -1 && r2.MaxIndex != -1)
 			{
-				MaxIndex = global::UnityEngine.Mathf.Max(r1.MaxIndex, r2.MaxIndex);
+				MaxIndex = Mathf.Max(r1.MaxIndex, r2.MaxIndex);
 			}
 			else if (r1.MaxIndex != -1)
 			{
@@ -142,15 +143,15 @@ namespace Assets.Scripts.Model
 	{
 		public readonly int Count;
 
-		public readonly global::UnityEngine.Vector3 Position;
+		public readonly Vector3 Position;
 
-		public DestroyResult(int count, global::UnityEngine.Vector3 position)
+		public DestroyResult(int count, Vector3 position)
 		{
 			Count = count;
 			Position = position;
 		}
 
-		public global::UnityEngine.Vector3 AveragePosition
+		public Vector3 AveragePosition
 		{
 			get
 			{
@@ -186,9 +187,9 @@ namespace Assets.Scripts.Model
 
 		private class RespawnState : State
 		{
-			private readonly global::UnityEngine.Color startColor;
+			private readonly Color startColor;
 
-			private readonly global::UnityEngine.Color targetColor;
+			private readonly Color targetColor;
 
 			private float respawnTime = 0.5f;
 
@@ -197,7 +198,7 @@ namespace Assets.Scripts.Model
 			{
 				GameStyleItem gameStyleItem = controller.Context.MapPropStyles[controller.PropType];
 				controller.View.SpriteAnimator.Play(gameStyleItem.AnimationIdle);
-				controller.View.MainSprite.scale = new global::UnityEngine.Vector3(gameStyleItem.Scale, gameStyleItem.Scale, gameStyleItem.Scale);
+				controller.View.MainSprite.scale = new Vector3(gameStyleItem.Scale, gameStyleItem.Scale, gameStyleItem.Scale);
 				startColor = gameStyleItem.Color;
 				startColor.a = 0f;
 				targetColor = gameStyleItem.Color;
@@ -208,7 +209,7 @@ namespace Assets.Scripts.Model
 			public override void Update(float deltaTime)
 			{
 				respawnTime -= deltaTime;
-				controller.View.MainSprite.color = global::UnityEngine.Color.Lerp(targetColor, startColor, respawnTime / 0.5f);
+				controller.View.MainSprite.color = Color.Lerp(targetColor, startColor, respawnTime / 0.5f);
 				if (!(respawnTime > 0f))
 				{
 					controller.View.MainSprite.color = targetColor;
@@ -263,9 +264,9 @@ namespace Assets.Scripts.Model
 
 			private float explodeDelay;
 
-			private readonly global::UnityEngine.Color startColor;
+			private readonly Color startColor;
 
-			private readonly global::UnityEngine.Color endColor;
+			private readonly Color endColor;
 
 			public ExplodeState(DynamicPropController controller)
 				: base(controller)
@@ -286,7 +287,7 @@ namespace Assets.Scripts.Model
 				if (!controller.View.SpriteAnimator.Playing)
 				{
 					explodeDelay -= deltaTime;
-					controller.View.MainSprite.color = global::UnityEngine.Color.Lerp(endColor, startColor, explodeDelay / 2f);
+					controller.View.MainSprite.color = Color.Lerp(endColor, startColor, explodeDelay / 2f);
 					if (explodeDelay <= 0f)
 					{
 						controller.Cleanup();
@@ -342,7 +343,7 @@ namespace Assets.Scripts.Model
 
 		public readonly int Y;
 
-		private global::System.Collections.Generic.LinkedListNode<IUpdateItem> node;
+		private LinkedListNode<IUpdateItem> node;
 
 		internal State state;
 
@@ -412,15 +413,15 @@ namespace Assets.Scripts.Model
 {
 	public class DynamicPropView
 	{
-		public readonly global::UnityEngine.GameObject GameObject;
+		public readonly GameObject GameObject;
 
-		public readonly global::UnityEngine.Transform Transform;
+		public readonly Transform Transform;
 
 		public readonly tk2dSprite MainSprite;
 
 		public readonly tk2dSpriteAnimator SpriteAnimator;
 
-		public DynamicPropView(global::UnityEngine.GameObject gameObject)
+		public DynamicPropView(GameObject gameObject)
 		{
 			GameObject = gameObject;
 			Transform = gameObject.transform;
@@ -441,11 +442,11 @@ namespace Assets.Scripts.Model
 
 		public Point Selection;
 
-		public readonly global::System.Collections.Generic.Dictionary<int, GameStyleItem> MapItemStyles = new global::System.Collections.Generic.Dictionary<int, GameStyleItem>();
+		public readonly Dictionary<int, GameStyleItem> MapItemStyles = new Dictionary<int, GameStyleItem>();
 
-		public readonly global::System.Collections.Generic.Dictionary<GameModel.EffectType, GameStyleItem> MapEffectStyles = new global::System.Collections.Generic.Dictionary<GameModel.EffectType, GameStyleItem>();
+		public readonly Dictionary<GameModel.EffectType, GameStyleItem> MapEffectStyles = new Dictionary<GameModel.EffectType, GameStyleItem>();
 
-		public readonly global::System.Collections.Generic.Dictionary<GameModel.PropType, GameStyleItem> MapPropStyles = new global::System.Collections.Generic.Dictionary<GameModel.PropType, GameStyleItem>();
+		public readonly Dictionary<GameModel.PropType, GameStyleItem> MapPropStyles = new Dictionary<GameModel.PropType, GameStyleItem>();
 
 		public GameStyleSpecific GameStyle;
 
@@ -461,11 +462,11 @@ namespace Assets.Scripts.Model
 
 		public readonly int FieldCount;
 
-		public readonly global::System.Collections.Generic.Dictionary<GameModel.EffectType, PowerController> Powers;
+		public readonly Dictionary<GameModel.EffectType, PowerController> Powers;
 
 		public int DestroyedItems;
 
-		private readonly global::System.Collections.Generic.List<int> groupIds;
+		private readonly List<int> groupIds;
 
 		private readonly MovementDetector movementDetector;
 
@@ -473,7 +474,7 @@ namespace Assets.Scripts.Model
 
 		private readonly GameLevelModel levelModel;
 
-		private static readonly global::System.Collections.Generic.Dictionary<GameModel.EffectType, int> MapEffectCount = new global::System.Collections.Generic.Dictionary<GameModel.EffectType, int>();
+		private static readonly Dictionary<GameModel.EffectType, int> MapEffectCount = new Dictionary<GameModel.EffectType, int>();
 
 		public GameContext(GameModel.GameStyle gameStyle, GameLevelModel levelModel, int levelIndex)
 		{
@@ -483,7 +484,7 @@ namespace Assets.Scripts.Model
 			Selection = Point.Invalid;
 			movementDetector = new MovementDetector(this);
 			matchThreeController = new MatchThreeController(Grid, this);
-			groupIds = new global::System.Collections.Generic.List<int>();
+			groupIds = new List<int>();
 			InitItems(gameStyle);
 			InitEffects(gameStyle);
 			InitProps(gameStyle);
@@ -501,7 +502,7 @@ namespace Assets.Scripts.Model
 			BestSwapCount = levelModel.BestSwapLimit;
 			GoodSwapCount = (levelModel.SwapLimit - levelModel.BestSwapLimit) * 60 / 100 + levelModel.BestSwapLimit;
 			FieldCount = levelModel.Fields.Length;
-			Powers = new global::System.Collections.Generic.Dictionary<GameModel.EffectType, PowerController>();
+			Powers = new Dictionary<GameModel.EffectType, PowerController>();
 			Powers.Add(GameModel.EffectType.NearbyBonus3X3, new PowerController(this, GameModel.EffectType.NearbyBonus3X3, 120));
 			Powers.Add(GameModel.EffectType.BonusHorizontal, new PowerController(this, GameModel.EffectType.BonusHorizontal, 150));
 			Powers.Add(GameModel.EffectType.BonusVertical, new PowerController(this, GameModel.EffectType.BonusVertical, 180));
@@ -556,7 +557,7 @@ namespace Assets.Scripts.Model
 			matchThreeController.Update(deltaTime);
 			movementDetector.Update(deltaTime);
 			UpdateItems(deltaTime, time);
-			foreach (global::System.Collections.Generic.KeyValuePair<GameModel.EffectType, PowerController> power in Powers)
+			foreach (KeyValuePair<GameModel.EffectType, PowerController> power in Powers)
 			{
 				power.Value.Update(deltaTime);
 			}
@@ -576,16 +577,16 @@ namespace Assets.Scripts.Model
 					itemController.Update(deltaTime, time);
 				}
 			}
-			global::System.Collections.Generic.LinkedListNode<IUpdateItem> linkedListNode = Grid.UpdateList.First;
+			LinkedListNode<IUpdateItem> linkedListNode = Grid.UpdateList.First;
 			while (linkedListNode != null)
 			{
-				global::System.Collections.Generic.LinkedListNode<IUpdateItem> next = linkedListNode.Next;
+				LinkedListNode<IUpdateItem> next = linkedListNode.Next;
 				linkedListNode.Value.Update(deltaTime);
 				linkedListNode = next;
 			}
 		}
 
-		public void GenerateItems(global::System.Collections.Generic.Dictionary<GameModel.EffectType, int> effectCount)
+		public void GenerateItems(Dictionary<GameModel.EffectType, int> effectCount)
 		{
 			int num = 0;
 			while (true)
@@ -708,9 +709,9 @@ namespace Assets.Scripts.Model
 			}
 		}
 
-		private void RestoreEffects(global::System.Collections.Generic.Dictionary<GameModel.EffectType, int> effectCount)
+		private void RestoreEffects(Dictionary<GameModel.EffectType, int> effectCount)
 		{
-			foreach (global::System.Collections.Generic.KeyValuePair<GameModel.EffectType, int> effect in effectCount)
+			foreach (KeyValuePair<GameModel.EffectType, int> effect in effectCount)
 			{
 				int i = 0;
 				int num = 0;
@@ -830,10 +831,10 @@ namespace Assets.Scripts.Model
 					itemController.SetState(new ItemCleanupState(itemController));
 				}
 			}
-			global::System.Collections.Generic.LinkedListNode<IUpdateItem> linkedListNode = Grid.UpdateList.First;
+			LinkedListNode<IUpdateItem> linkedListNode = Grid.UpdateList.First;
 			while (linkedListNode != null)
 			{
-				global::System.Collections.Generic.LinkedListNode<IUpdateItem> next = linkedListNode.Next;
+				LinkedListNode<IUpdateItem> next = linkedListNode.Next;
 				linkedListNode.Value.Cleanup();
 				linkedListNode = next;
 			}
@@ -866,7 +867,7 @@ namespace Assets.Scripts.Model
 			movementDetector.ResetHint();
 		}
 
-		public void AddScore(global::UnityEngine.Vector3 pos, int count)
+		public void AddScore(Vector3 pos, int count)
 		{
 			DestroyedItems += count;
 		}
