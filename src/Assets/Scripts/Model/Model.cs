@@ -99,8 +99,7 @@ namespace Assets.Scripts.Model
 			}
 			else
 			{
-				Exception ex = new Exception("r1.MinIndex == -1 && r2.MinIndex == -1");
-				throw ex;
+				throw new Exception("r1.MinIndex == -1 && r2.MinIndex == -1");
 			}
 			if (r1.MaxIndex != -1 && r2.MaxIndex != -1)
 			{
@@ -116,8 +115,7 @@ namespace Assets.Scripts.Model
 			}
 			else
 			{
-				Exception ex2 = new Exception("r1.MaxIndex == -1 && r2.MaxIndex == -1");
-				throw ex2;
+				throw new Exception("r1.MaxIndex == -1 && r2.MaxIndex == -1");
 			}
 			HasSpecial = r1.HasSpecial | r2.HasSpecial;
 			SwapIndex = ((r1.SwapIndex != -1) ? r1.SwapIndex : r2.SwapIndex);
@@ -155,7 +153,7 @@ namespace Assets.Scripts.Model
 		{
 			get
 			{
-				return Position / (float)((Count == 0) ? 1 : Count);
+				return Position / ((Count == 0) ? 1 : Count);
 			}
 		}
 
@@ -210,7 +208,7 @@ namespace Assets.Scripts.Model
 			{
 				respawnTime -= deltaTime;
 				controller.View.MainSprite.color = Color.Lerp(targetColor, startColor, respawnTime / 0.5f);
-				if (!(respawnTime > 0f))
+				if (respawnTime <= 0f)
 				{
 					controller.View.MainSprite.color = targetColor;
 					controller.UnlinkFromUpdates();
@@ -511,8 +509,7 @@ namespace Assets.Scripts.Model
 
 		private void InitProps(GameModel.GameStyle gameStyle)
 		{
-			GameStyleItem[] props = MainModel.Instance.ItemSetup.Props;
-			foreach (GameStyleItem gameStyleItem in props)
+			foreach (GameStyleItem gameStyleItem in MainModel.Instance.ItemSetup.Props)
 			{
 				if (gameStyleItem.GameStyle == gameStyle)
 				{
@@ -523,8 +520,7 @@ namespace Assets.Scripts.Model
 
 		private void InitEffects(GameModel.GameStyle gameStyle)
 		{
-			GameStyleItem[] effects = MainModel.Instance.ItemSetup.Effects;
-			foreach (GameStyleItem gameStyleItem in effects)
+			foreach (GameStyleItem gameStyleItem in MainModel.Instance.ItemSetup.Effects)
 			{
 				if (gameStyleItem.GameStyle == gameStyle)
 				{
@@ -588,10 +584,8 @@ namespace Assets.Scripts.Model
 
 		public void GenerateItems(Dictionary<GameModel.EffectType, int> effectCount)
 		{
-			int num = 0;
 			while (true)
 			{
-				num++;
 				PrepareCells();
 				if (movementDetector.CountMoves(false) >= 9)
 				{
@@ -644,7 +638,7 @@ namespace Assets.Scripts.Model
 			{
 				for (int j = 0; j < 8; j++)
 				{
-					GameModel.PropType propType = (GameModel.PropType)0;
+					GameModel.PropType propType = GameModel.PropType.None;
 					if ((field.BlockedCells[i] & (1 << j)) != 0)
 					{
 						propType |= GameModel.PropType.Block;
@@ -665,7 +659,7 @@ namespace Assets.Scripts.Model
 					{
 						propType |= GameModel.PropType.Hole;
 					}
-					if (propType != 0)
+					if (propType != GameModel.PropType.None)
 					{
 						num++;
 					}
@@ -720,7 +714,7 @@ namespace Assets.Scripts.Model
 					int x = Rnd.Range(0, 8);
 					int y = Rnd.Range(0, 8);
 					ItemController itemController = Grid[y, x];
-					if (itemController == null || itemController.Effect != 0)
+					if (itemController == null || itemController.Effect != GameModel.EffectType.None)
 					{
 						num++;
 						continue;
@@ -768,7 +762,7 @@ namespace Assets.Scripts.Model
 				ItemController itemController = Grid.Items[i];
 				if (itemController != null)
 				{
-					if (itemController.Effect != 0)
+					if (itemController.Effect != GameModel.EffectType.None)
 					{
 						int value;
 						if (MapEffectCount.TryGetValue(itemController.Effect, out value))
@@ -823,8 +817,7 @@ namespace Assets.Scripts.Model
 
 		private void DestroyItems()
 		{
-			ItemController[] items = Grid.Items;
-			foreach (ItemController itemController in items)
+			foreach (ItemController itemController in Grid.Items)
 			{
 				if (itemController != null)
 				{
