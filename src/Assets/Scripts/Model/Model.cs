@@ -615,12 +615,12 @@ namespace Assets.Scripts.Model
 					Grid.WorldVersion++;
 					continue;
 				}
-				int num = i % 8;
-				int y = (i - num) / 8;
-				if (!Grid.IsHole(num, y))
+				int x = i % 8;
+				int y = (i - x) / 8;
+				if (!Grid.IsHole(x, y))
 				{
 					ItemController itemController = new ItemController(serializedCell.GroupId, Grid, this);
-					itemController.X = num;
+					itemController.X = x;
 					itemController.Y = y;
 					itemController.Effect = serializedCell.EffectType;
 					Grid.Items[i] = itemController;
@@ -633,7 +633,7 @@ namespace Assets.Scripts.Model
 		{
 			DestroyProps();
 			GameFieldModel field = levelModel.Fields[index].Field;
-			int num = 0;
+			int propCells = 0;
 			for (int i = 0; i < 8; i++)
 			{
 				for (int j = 0; j < 8; j++)
@@ -661,12 +661,12 @@ namespace Assets.Scripts.Model
 					}
 					if (propType != GameModel.PropType.None)
 					{
-						num++;
+						propCells++;
 					}
 					CreateProps(i * 8 + j, propType);
 				}
 			}
-			if (num == 0)
+			if (propCells == 0)
 			{
 				Debug.LogWarning("no props on field: " + index + " in level: " + LevelId);
 			}
@@ -674,11 +674,11 @@ namespace Assets.Scripts.Model
 
 		private void CreateProps(int i, GameModel.PropType type)
 		{
-			int num = i % 8;
-			int num2 = (i - num) / 8;
+			int x = i % 8;
+			int y = (i - x) / 8;
 			if ((type & GameModel.PropType.Block) != 0)
 			{
-				Grid.BackProps[i] = new StaticPropController(num, num2, GameModel.PropType.Block, this);
+				Grid.BackProps[i] = new StaticPropController(x, y, GameModel.PropType.Block, this);
 			}
 			if ((type & GameModel.PropType.Hole) != 0)
 			{
@@ -687,19 +687,19 @@ namespace Assets.Scripts.Model
 				{
 					itemController.SetState(new ItemSimpleDestroyState(itemController, 0f, false, false, 0));
 				}
-				Grid.BackProps[i] = new StaticPropController(num, num2, GameModel.PropType.Hole, this);
+				Grid.BackProps[i] = new StaticPropController(x, y, GameModel.PropType.Hole, this);
 			}
 			if ((type & GameModel.PropType.Lock) != 0)
 			{
-				Grid.FrontProps[i] = new StaticPropController(num, num2, GameModel.PropType.Lock, this);
+				Grid.FrontProps[i] = new StaticPropController(x, y, GameModel.PropType.Lock, this);
 			}
 			else if ((type & GameModel.PropType.Stone) != 0)
 			{
-				Grid.FrontProps[i] = new StaticPropController(num, num2, GameModel.PropType.Stone, this);
+				Grid.FrontProps[i] = new StaticPropController(x, y, GameModel.PropType.Stone, this);
 			}
 			if ((type & GameModel.PropType.Spider) != 0)
 			{
-				Grid.DynamicProps[i] = new DynamicPropController(num, num2, GameModel.PropType.Spider, this);
+				Grid.DynamicProps[i] = new DynamicPropController(x, y, GameModel.PropType.Spider, this);
 			}
 		}
 
@@ -708,20 +708,20 @@ namespace Assets.Scripts.Model
 			foreach (KeyValuePair<GameModel.EffectType, int> effect in effectCount)
 			{
 				int i = 0;
-				int num = 0;
-				while (i < effect.Value && num < effect.Value * 2)
+				int attempts = 0;
+				while (i < effect.Value && attempts < effect.Value * 2)
 				{
 					int x = Rnd.Range(0, 8);
 					int y = Rnd.Range(0, 8);
 					ItemController itemController = Grid[y, x];
 					if (itemController == null || itemController.Effect != GameModel.EffectType.None)
 					{
-						num++;
+						attempts++;
 						continue;
 					}
 					itemController.Effect = effect.Key;
 					i++;
-					num++;
+					attempts++;
 				}
 			}
 		}
@@ -981,11 +981,11 @@ namespace Assets.Scripts.Model
 
 		public override int GetHashCode()
 		{
-			int num = ArrayHelper.HashCode(0, BlockedCells);
-			num = ArrayHelper.HashCode(num, LockCells);
-			num = ArrayHelper.HashCode(num, SkullCells);
-			num = ArrayHelper.HashCode(num, SpiderCells);
-			return ArrayHelper.HashCode(num, HoleCells);
+			int hash = ArrayHelper.HashCode(0, BlockedCells);
+			hash = ArrayHelper.HashCode(hash, LockCells);
+			hash = ArrayHelper.HashCode(hash, SkullCells);
+			hash = ArrayHelper.HashCode(hash, SpiderCells);
+			return ArrayHelper.HashCode(hash, HoleCells);
 		}
 
 		public static bool operator ==(GameFieldModel left, GameFieldModel right)
