@@ -189,7 +189,7 @@ namespace Assets.Scripts.Model
 
 			private readonly Color targetColor;
 
-			private float respawnTime = 0.5f;
+			private float respawnTime = Constants.PropRespawnTime;
 
 			public RespawnState(DynamicPropController controller)
 				: base(controller)
@@ -207,7 +207,7 @@ namespace Assets.Scripts.Model
 			public override void Update(float deltaTime)
 			{
 				respawnTime -= deltaTime;
-				controller.View.MainSprite.color = Color.Lerp(targetColor, startColor, respawnTime / 0.5f);
+				controller.View.MainSprite.color = Color.Lerp(targetColor, startColor, respawnTime / Constants.PropRespawnTime);
 				if (respawnTime <= 0f)
 				{
 					controller.View.MainSprite.color = targetColor;
@@ -271,7 +271,7 @@ namespace Assets.Scripts.Model
 			{
 				GameStyleItem gameStyleItem = controller.Context.MapPropStyles[controller.PropType];
 				controller.View.SpriteAnimator.Play(gameStyleItem.AnimationExplode);
-				explodeDelay = 2f;
+				explodeDelay = ExplodeDelay;
 				controller.node = controller.Context.Grid.UpdateList.AddLast(controller);
 				controller.Context.Grid.DynamicProps[controller.Y * 8 + controller.X] = null;
 				startColor = controller.View.MainSprite.color;
@@ -285,7 +285,7 @@ namespace Assets.Scripts.Model
 				if (!controller.View.SpriteAnimator.Playing)
 				{
 					explodeDelay -= deltaTime;
-					controller.View.MainSprite.color = Color.Lerp(endColor, startColor, explodeDelay / 2f);
+					controller.View.MainSprite.color = Color.Lerp(endColor, startColor, explodeDelay / ExplodeDelay);
 					if (explodeDelay <= 0f)
 					{
 						controller.Cleanup();
@@ -887,19 +887,19 @@ namespace Assets.Scripts.Model
 					}
 				}
 			}
-			if (MainModel.Instance.ItemPool.Count != 192)
+			if (MainModel.Instance.ItemPool.Count != Constants.ItemPoolSize)
 			{
 				Debug.LogWarning("item view pool contains " + MainModel.Instance.ItemPool.Count + " items");
 			}
-			if (MainModel.Instance.EffectPool.Count != 64)
+			if (MainModel.Instance.EffectPool.Count != Constants.EffectPoolSize)
 			{
 				Debug.LogWarning("effect pool contains " + MainModel.Instance.EffectPool.Count + " items");
 			}
-			if (MainModel.Instance.StaticPropPool.Count != 192)
+			if (MainModel.Instance.StaticPropPool.Count != Constants.StaticPropPoolSize)
 			{
 				Debug.LogWarning("static prop pool contains " + MainModel.Instance.StaticPropPool.Count + " items");
 			}
-			if (MainModel.Instance.DynamicPropPool.Count != 128)
+			if (MainModel.Instance.DynamicPropPool.Count != Constants.DynamicPropPoolSize)
 			{
 				Debug.LogWarning("dynamic prop pool contains " + MainModel.Instance.DynamicPropPool.Count + " items");
 			}

@@ -24,16 +24,16 @@ namespace Assets.Scripts.Runtime
         {
             MainModel model = MainModel.Instance;
 
-            model.ItemPool = new ArrayStack<ItemView>(192);
+            model.ItemPool = new ArrayStack<ItemView>(Constants.ItemPoolSize);
             model.StartCoroutine(InitializeItemViewPool());
 
-            model.EffectPool = new ArrayStack<ItemView>(64);
+            model.EffectPool = new ArrayStack<ItemView>(Constants.EffectPoolSize);
             model.StartCoroutine(InitializeEffectViewPool());
 
-            model.StaticPropPool = new ArrayStack<StaticPropView>(192);
+            model.StaticPropPool = new ArrayStack<StaticPropView>(Constants.StaticPropPoolSize);
             model.StartCoroutine(InitializeStaticPropViewPool());
 
-            model.DynamicPropPool = new ArrayStack<DynamicPropView>(128);
+            model.DynamicPropPool = new ArrayStack<DynamicPropView>(Constants.DynamicPropPoolSize);
             model.StartCoroutine(InitializeDynamicPropViewPool());
 
             model.MapMagicPools = new Dictionary<EffectType, AnimatedSpritePool>();
@@ -72,7 +72,7 @@ namespace Assets.Scripts.Runtime
         {
             MainModel mainModel = MainModel.Instance;
 
-            for (int i = 0; i < 192; i++)
+            for (int i = 0; i < Constants.ItemPoolSize; i++)
             {
                 GameObject view = (GameObject) Object.Instantiate(mainModel.ItemSetup.ItemPrefab);
                 view.transform.parent = mainModel.PlayField.transform;
@@ -93,7 +93,7 @@ namespace Assets.Scripts.Runtime
         {
             MainModel mainModel = MainModel.Instance;
 
-            for (int i = 0; i < 64; i++)
+            for (int i = 0; i < Constants.EffectPoolSize; i++)
             {
                 GameObject view = (GameObject) Object.Instantiate(mainModel.ItemSetup.EffectPrefab);
                 view.transform.parent = mainModel.PlayField.transform;
@@ -114,7 +114,7 @@ namespace Assets.Scripts.Runtime
         {
             MainModel mainModel = MainModel.Instance;
 
-            for (int i = 0; i < 192; i++)
+            for (int i = 0; i < Constants.StaticPropPoolSize; i++)
             {
                 GameObject view = (GameObject) Object.Instantiate(mainModel.ItemSetup.StaticPropPrefab);
                 view.transform.parent = mainModel.PlayField.transform;
@@ -135,7 +135,7 @@ namespace Assets.Scripts.Runtime
         {
             MainModel mainModel = MainModel.Instance;
 
-            for (int i = 0; i < 128; i++)
+            for (int i = 0; i < Constants.DynamicPropPoolSize; i++)
             {
                 GameObject view = (GameObject) Object.Instantiate(mainModel.ItemSetup.DynamicPropPrefab);
                 view.transform.parent = mainModel.PlayField.transform;

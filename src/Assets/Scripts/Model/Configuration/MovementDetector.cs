@@ -78,7 +78,7 @@ namespace Assets.Scripts.Model
 
             bool allowHint = hintConfigEnabled &&
                              update &&
-                             constantWorldTime > 10f &&
+                             constantWorldTime > Constants.HintDelayTime &&
                              TutorialController.IsHintAllowed(context);
 
             int magicX = -1;

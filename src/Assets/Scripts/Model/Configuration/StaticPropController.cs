@@ -83,7 +83,7 @@ namespace Assets.Scripts.Model
             private readonly Color startColor;
             private readonly Color targetColor;
 
-            private float respawnTime = 0.5f;
+            private float respawnTime = Constants.PropRespawnTime;
 
             public RespawnState(StaticPropController controller) : base(controller)
             {
@@ -124,12 +124,12 @@ namespace Assets.Scripts.Model
 
                 if (controller.hasForeground)
                 {
-                    controller.View.FrontSprite.color = Color.Lerp(targetColor, startColor, respawnTime/0.5f);
+                    controller.View.FrontSprite.color = Color.Lerp(targetColor, startColor, respawnTime/Constants.PropRespawnTime);
                 }
 
                 if (controller.hasBackground)
                 {
-                    controller.View.BackSprite.color = Color.Lerp(Color.white, startColor, respawnTime/0.5f);
+                    controller.View.BackSprite.color = Color.Lerp(Color.white, startColor, respawnTime/Constants.PropRespawnTime);
                 }
 
                 if (respawnTime > 0f) return;
