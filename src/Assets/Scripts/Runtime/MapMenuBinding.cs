@@ -1,4 +1,5 @@
 using System;
+using Assets.Scripts.Model;
 using UnityEngine;
 
 namespace Assets.Scripts.Runtime
@@ -61,7 +62,7 @@ namespace Assets.Scripts.Runtime
             if (Buttons != null)
                 return;
 
-            Buttons = new MapButtonBinding[35];
+            Buttons = new MapButtonBinding[Constants.LevelsPerChapter];
             var top = ButtonLevelTop;
             var i = 0;
             while (i < Buttons.Length)

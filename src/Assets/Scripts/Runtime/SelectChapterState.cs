@@ -1,3 +1,4 @@
+using Assets.Scripts.Model;
 using Assets.Scripts.Runtime.Story;
 using UnityEngine;
 
@@ -17,8 +18,8 @@ namespace Assets.Scripts.Runtime
             for (int i = 0; i < binding.ButtonSelectChapter.Length; i++)
             {
                 int chapter = i;
-                binding.ChapterLocked[i].SetActive(i * 35 > levelUnlocked);
-                binding.ChapterCompleted[i].SetActive((i + 1) * 35 <= levelUnlocked);
+                binding.ChapterLocked[i].SetActive(i * Constants.LevelsPerChapter > levelUnlocked);
+                binding.ChapterCompleted[i].SetActive((i + 1) * Constants.LevelsPerChapter <= levelUnlocked);
                 UIEventListener.Get(binding.ButtonSelectChapter[i]).onClick = go => OnChapterClicked(chapter);
             }
 
@@ -44,12 +45,12 @@ namespace Assets.Scripts.Runtime
 
         public static int FindChapter()
         {
-            return Mathf.Min(Persistence.Database.Player.LevelUnlocked, MainModel.Instance.Map.Count - 1) / 35;
+            return Mathf.Min(Persistence.Database.Player.LevelUnlocked, MainModel.Instance.Map.Count - 1) / Constants.LevelsPerChapter;
         }
 
         private void OnChapterClicked(int chapter)
         {
-            if (ignoreEvents || chapter * 35 > Persistence.Database.Player.LevelUnlocked) return;
+            if (ignoreEvents || chapter * Constants.LevelsPerChapter > Persistence.Database.Player.LevelUnlocked) return;
             PlayButtonSound();
             ignoreEvents = true;
             MainModel.Instance.SetState(new SelectLevelState(chapter));

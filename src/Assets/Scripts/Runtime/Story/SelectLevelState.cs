@@ -1,3 +1,4 @@
+using Assets.Scripts.Model;
 using UnityEngine;
 
 namespace Assets.Scripts.Runtime.Story
@@ -22,7 +23,7 @@ namespace Assets.Scripts.Runtime.Story
             GameModel.PlayerData player = Persistence.Database.Player;
             for (int i = 0; i < binding.Buttons.Length; i++)
             {
-                int levelIndex = chapter * 35 + i;
+                int levelIndex = chapter * Constants.LevelsPerChapter + i;
                 MapButtonBinding button = binding.Buttons[i];
                 button.GameObject.SetActive(levelIndex < MainModel.Instance.Map.Count);
                 if (levelIndex >= MainModel.Instance.Map.Count) continue;
@@ -35,7 +36,7 @@ namespace Assets.Scripts.Runtime.Story
                 button.SpriteLock.SetActive(levelIndex > player.LevelUnlocked);
                 UIEventListener.Get(button.GameObject).onClick = go => OnLevelClicked(levelIndex);
             }
-            binding.CenterOnChild.CenterOn(binding.Buttons[FindLevel(chapter) - chapter * 35].GameObject.transform);
+            binding.CenterOnChild.CenterOn(binding.Buttons[FindLevel(chapter) - chapter * Constants.LevelsPerChapter].GameObject.transform);
 
             UIEventListener.Get(binding.ButtonLevelPlay).onClick = OnPlayClicked;
             UIEventListener.Get(binding.ButtonLevelBack).onClick = OnBackClicked;
@@ -59,8 +60,8 @@ namespace Assets.Scripts.Runtime.Story
 
         public static int FindLevel(int chapter)
         {
-            int last = Mathf.Min((chapter + 1) * 35, MainModel.Instance.Map.Count) - 1;
-            return Mathf.Clamp(Persistence.Database.Player.LevelUnlocked, chapter * 35, last);
+            int last = Mathf.Min((chapter + 1) * Constants.LevelsPerChapter, MainModel.Instance.Map.Count) - 1;
+            return Mathf.Clamp(Persistence.Database.Player.LevelUnlocked, chapter * Constants.LevelsPerChapter, last);
         }
 
         private void OnLevelClicked(int levelIndex)
