@@ -20,10 +20,10 @@ namespace Assets.Scripts.Model
 
         public ItemController this[int x, int y]
         {
-            get { return Items[y * 8 + x]; }
+            get { return Items[y * Constants.GridWidth + x]; }
             set
             {
-                Items[y * 8 + x] = value;
+                Items[y * Constants.GridWidth + x] = value;
                 if (value != null)
                 {
                     value.X = x;
@@ -71,18 +71,18 @@ namespace Assets.Scripts.Model
 
         public static bool IsInside(int x, int y)
         {
-            return x >= 0 && x < 8 && y >= 0 && y < 8;
+            return x >= 0 && x < Constants.GridWidth && y >= 0 && y < Constants.GridHeight;
         }
 
         public bool IsHole(int x, int y)
         {
-            StaticPropController prop = BackProps[y * 8 + x];
+            StaticPropController prop = BackProps[y * Constants.GridWidth + x];
             return prop != null && prop.PropType == PropType.Hole;
         }
 
         public bool IsMoveLocked(int x, int y)
         {
-            return !IsInside(x, y) || IsHole(x, y) || FrontProps[y * 8 + x] != null || DynamicProps[y * 8 + x] != null;
+            return !IsInside(x, y) || IsHole(x, y) || FrontProps[y * Constants.GridWidth + x] != null || DynamicProps[y * Constants.GridWidth + x] != null;
         }
 
         public bool CanInteract(int x, int y)

@@ -64,7 +64,7 @@ namespace Assets.Scripts.Model
         public static void VerticalMagicEffect(GameContext context, int x, bool chained, bool scored)
         {
             Play(context, EffectType.BonusVertical, (GridModel.WorldPos(x, 3) + GridModel.WorldPos(x, 4)) / 2f);
-            for (int y = 0; y < 8; y++)
+            for (int y = 0; y < Constants.GridHeight; y++)
             {
                 DestroyCell(context, x, y, chained, scored);
             }
@@ -73,7 +73,7 @@ namespace Assets.Scripts.Model
         public static void HorizontalMagicEffect(GameContext context, int y, bool chained, bool scored)
         {
             Play(context, EffectType.BonusHorizontal, (GridModel.WorldPos(3, y) + GridModel.WorldPos(4, y)) / 2f);
-            for (int x = 0; x < 8; x++)
+            for (int x = 0; x < Constants.GridWidth; x++)
             {
                 DestroyCell(context, x, y, chained, scored);
             }

@@ -47,7 +47,7 @@ namespace Assets.Scripts.Model
         private static void ClearProps(GameContext context, int x, int y, Vector3 position)
         {
             GridModel grid = context.Grid;
-            int i = y * 8 + x;
+            int i = y * Constants.GridWidth + x;
             if (grid.BackProps[i] != null && grid.BackProps[i].PropType != PropType.Hole)
             {
                 ClearProp(context, grid.BackProps[i], position);

@@ -39,7 +39,7 @@ namespace Assets.Scripts.Model
 
         private static void Block(GridModel grid, ItemController item)
         {
-            DynamicPropController spider = grid.DynamicProps[item.Y * 8 + item.X];
+            DynamicPropController spider = grid.DynamicProps[item.Y * Constants.GridWidth + item.X];
             if (spider != null)
             {
                 spider.Block();

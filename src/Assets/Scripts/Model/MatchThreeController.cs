@@ -35,7 +35,7 @@ namespace Assets.Scripts.Model
         private bool DestroyMatches()
         {
             List<Run> runs = new List<Run>();
-            for (int line = 0; line < 8; line++)
+            for (int line = 0; line < Constants.GridWidth; line++)
             {
                 FindRuns(line, true, runs);
                 FindRuns(line, false, runs);
@@ -54,7 +54,7 @@ namespace Assets.Scripts.Model
                 bool free = true;
                 for (int position = run.Result.MinIndex; position <= run.Result.MaxIndex; position++)
                 {
-                    int cell = run.Horizontal ? run.Line * 8 + position : position * 8 + run.Line;
+                    int cell = run.Horizontal ? run.Line * Constants.GridWidth + position : position * Constants.GridWidth + run.Line;
                     cells.Add(cell);
                     free &= !taken[cell];
                 }
@@ -68,7 +68,7 @@ namespace Assets.Scripts.Model
                 DestroyResult result = new DestroyResult();
                 foreach (int cell in cells)
                 {
-                    result += new DestroyResult(1, GridModel.WorldPos(cell % 8, cell / 8));
+                    result += new DestroyResult(1, GridModel.WorldPos(cell % Constants.GridWidth, cell / Constants.GridWidth));
                     if (!taken[cell])
                     {
                         taken[cell] = true;
@@ -91,10 +91,10 @@ namespace Assets.Scripts.Model
         private void FindRuns(int line, bool horizontal, List<Run> runs)
         {
             int start = 0;
-            for (int i = 1; i <= 8; i++)
+            for (int i = 1; i <= Constants.GridWidth; i++)
             {
                 int kind = Kind(line, start, horizontal);
-                if (i < 8 && kind != -1 && Kind(line, i, horizontal) == kind)
+                if (i < Constants.GridWidth && kind != -1 && Kind(line, i, horizontal) == kind)
                 {
                     continue;
                 }
@@ -124,17 +124,17 @@ namespace Assets.Scripts.Model
             {
                 for (int i = 0; i < 64; i++)
                 {
-                    int kind = grid.Kind(i % 8, i / 8);
+                    int kind = grid.Kind(i % Constants.GridWidth, i / Constants.GridWidth);
                     List<int> cells = new List<int>();
                     for (int j = 0; j < pattern.Length; j += 2)
                     {
-                        int x = i % 8 + pattern[j];
-                        int y = i / 8 + pattern[j + 1];
-                        if (kind == -1 || grid.Kind(x, y) != kind || taken[y * 8 + x] || grid[x, y].Effect != EffectType.None)
+                        int x = i % Constants.GridWidth + pattern[j];
+                        int y = i / Constants.GridWidth + pattern[j + 1];
+                        if (kind == -1 || grid.Kind(x, y) != kind || taken[y * Constants.GridWidth + x] || grid[x, y].Effect != EffectType.None)
                         {
                             break;
                         }
-                        cells.Add(y * 8 + x);
+                        cells.Add(y * Constants.GridWidth + x);
                     }
                     if (cells.Count == 5)
                     {
@@ -180,10 +180,10 @@ namespace Assets.Scripts.Model
         private bool FillGaps()
         {
             bool any = false;
-            for (int x = 0; x < 8; x++)
+            for (int x = 0; x < Constants.GridWidth; x++)
             {
                 List<int> column = new List<int>();
-                for (int y = 0; y < 8; y++)
+                for (int y = 0; y < Constants.GridHeight; y++)
                 {
                     if (!grid.IsHole(x, y) && !(grid.IsMoveLocked(x, y) && grid[x, y] != null))
                     {
@@ -192,7 +192,7 @@ namespace Assets.Scripts.Model
                 }
 
                 int read = 0;
-                int spawnRow = 8;
+                int spawnRow = Constants.GridHeight;
                 for (int write = 0; write < column.Count; write++)
                 {
                     read = Mathf.Max(read, write);

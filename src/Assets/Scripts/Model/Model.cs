@@ -273,7 +273,7 @@ namespace Assets.Scripts.Model
 				controller.View.SpriteAnimator.Play(gameStyleItem.AnimationExplode);
 				explodeDelay = ExplodeDelay;
 				controller.node = controller.Context.Grid.UpdateList.AddLast(controller);
-				controller.Context.Grid.DynamicProps[controller.Y * 8 + controller.X] = null;
+				controller.Context.Grid.DynamicProps[controller.Y * Constants.GridWidth + controller.X] = null;
 				startColor = controller.View.MainSprite.color;
 				endColor = startColor;
 				endColor.a = 0f;
@@ -373,9 +373,9 @@ namespace Assets.Scripts.Model
 				MainModel.Instance.DynamicPropPool.Push(View);
 				View = null;
 			}
-			if (object.ReferenceEquals(Context.Grid.DynamicProps[Y * 8 + X], this))
+			if (object.ReferenceEquals(Context.Grid.DynamicProps[Y * Constants.GridWidth + X], this))
 			{
-				Context.Grid.DynamicProps[Y * 8 + X] = null;
+				Context.Grid.DynamicProps[Y * Constants.GridWidth + X] = null;
 			}
 			UnlinkFromUpdates();
 			state = null;
@@ -615,8 +615,8 @@ namespace Assets.Scripts.Model
 					Grid.WorldVersion++;
 					continue;
 				}
-				int x = i % 8;
-				int y = (i - x) / 8;
+				int x = i % Constants.GridWidth;
+				int y = (i - x) / Constants.GridWidth;
 				if (!Grid.IsHole(x, y))
 				{
 					ItemController itemController = new ItemController(serializedCell.GroupId, Grid, this);
@@ -634,9 +634,9 @@ namespace Assets.Scripts.Model
 			DestroyProps();
 			GameFieldModel field = levelModel.Fields[index].Field;
 			int propCells = 0;
-			for (int i = 0; i < 8; i++)
+			for (int i = 0; i < Constants.GridHeight; i++)
 			{
-				for (int j = 0; j < 8; j++)
+				for (int j = 0; j < Constants.GridWidth; j++)
 				{
 					GameModel.PropType propType = GameModel.PropType.None;
 					if ((field.BlockedCells[i] & (1 << j)) != 0)
@@ -663,7 +663,7 @@ namespace Assets.Scripts.Model
 					{
 						propCells++;
 					}
-					CreateProps(i * 8 + j, propType);
+					CreateProps(i * Constants.GridWidth + j, propType);
 				}
 			}
 			if (propCells == 0)
@@ -674,8 +674,8 @@ namespace Assets.Scripts.Model
 
 		private void CreateProps(int i, GameModel.PropType type)
 		{
-			int x = i % 8;
-			int y = (i - x) / 8;
+			int x = i % Constants.GridWidth;
+			int y = (i - x) / Constants.GridWidth;
 			if ((type & GameModel.PropType.Block) != 0)
 			{
 				Grid.BackProps[i] = new StaticPropController(x, y, GameModel.PropType.Block, this);
@@ -711,8 +711,8 @@ namespace Assets.Scripts.Model
 				int attempts = 0;
 				while (i < effect.Value && attempts < effect.Value * 2)
 				{
-					int x = Rnd.Range(0, 8);
-					int y = Rnd.Range(0, 8);
+					int x = Rnd.Range(0, Constants.GridWidth);
+					int y = Rnd.Range(0, Constants.GridHeight);
 					ItemController itemController = Grid[y, x];
 					if (itemController == null || itemController.Effect != GameModel.EffectType.None)
 					{
@@ -728,9 +728,9 @@ namespace Assets.Scripts.Model
 
 		private void PrepareCells()
 		{
-			for (int i = 0; i < 8; i++)
+			for (int i = 0; i < Constants.GridHeight; i++)
 			{
-				for (int j = 0; j < 8; j++)
+				for (int j = 0; j < Constants.GridWidth; j++)
 				{
 					if (!Grid.IsHole(j, i))
 					{

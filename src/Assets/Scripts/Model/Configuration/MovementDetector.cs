@@ -89,9 +89,9 @@ namespace Assets.Scripts.Model
                 Hint = Point.Invalid;
             }
 
-            for (int y = 0; y < 8; y++)
+            for (int y = 0; y < Constants.GridHeight; y++)
             {
-                for (int x = 0; x < 8; x++)
+                for (int x = 0; x < Constants.GridWidth; x++)
                 {
                     if (grid.IsHole(x, y)) continue;
 
@@ -174,7 +174,7 @@ namespace Assets.Scripts.Model
 
         private int GetType(int x, int y, int originalX, int originalY)
         {
-            if (x < 0 || x >= 8 || y < 0 || y >= 8 || x == originalX && y == originalY) return -1;
+            if (x < 0 || x >= Constants.GridWidth || y < 0 || y >= Constants.GridHeight || x == originalX && y == originalY) return -1;
 
             ItemController item = grid[x, y];
             if (item == null) return -1;

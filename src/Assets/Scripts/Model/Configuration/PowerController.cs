@@ -130,10 +130,10 @@ namespace Assets.Scripts.Model
 
             private void IssueNineCellsEffect()
             {
-                var point = new Point(Rnd.Index(8), Rnd.Index(8));
+                var point = new Point(Rnd.Index(Constants.GridWidth), Rnd.Index(Constants.GridHeight));
                 while (UsedPoints.Contains(point))
                 {
-                    point = new Point(Rnd.Index(8), Rnd.Index(8));
+                    point = new Point(Rnd.Index(Constants.GridWidth), Rnd.Index(Constants.GridHeight));
                 }
 
                 UsedPoints.Add(point);
@@ -142,10 +142,10 @@ namespace Assets.Scripts.Model
 
             private void IssueVerticalEffect()
             {
-                var point = new Point(Rnd.Index(8), 0);
+                var point = new Point(Rnd.Index(Constants.GridWidth), 0);
                 while (UsedPoints.Contains(point))
                 {
-                    point = new Point(Rnd.Index(8), 0);
+                    point = new Point(Rnd.Index(Constants.GridWidth), 0);
                 }
 
                 UsedPoints.Add(point);
@@ -154,10 +154,10 @@ namespace Assets.Scripts.Model
 
             private void IssueHorizontalEffect()
             {
-                var point = new Point(0, Rnd.Index(8));
+                var point = new Point(0, Rnd.Index(Constants.GridHeight));
                 while (UsedPoints.Contains(point))
                 {
-                    point = new Point(0, Rnd.Index(8));
+                    point = new Point(0, Rnd.Index(Constants.GridHeight));
                 }
 
                 UsedPoints.Add(point);

@@ -45,14 +45,14 @@ namespace Assets.Scripts.Model
                 View = null;
             }
 
-            if (ReferenceEquals(Context.Grid.BackProps[Y*8 + X], this))
+            if (ReferenceEquals(Context.Grid.BackProps[Y*Constants.GridWidth + X], this))
             {
-                Context.Grid.BackProps[Y*8 + X] = null;
+                Context.Grid.BackProps[Y*Constants.GridWidth + X] = null;
             }
 
-            if (ReferenceEquals(Context.Grid.FrontProps[Y*8 + X], this))
+            if (ReferenceEquals(Context.Grid.FrontProps[Y*Constants.GridWidth + X], this))
             {
-                Context.Grid.FrontProps[Y*8 + X] = null;
+                Context.Grid.FrontProps[Y*Constants.GridWidth + X] = null;
             }
 
             if (node != null)
