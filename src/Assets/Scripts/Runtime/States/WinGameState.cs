@@ -23,8 +23,8 @@ namespace Assets.Scripts.Runtime
                 context.Player.LevelUnlocked = level.LevelNumber;
             }
 
-            int gameGood = context.SwapCount - context.Player.CurrentGame.SwapLimit;
-            int levelStars = gameGood > context.GoodSwapCount ? 1 : (gameGood > context.BestSwapCount ? 2 : 3);
+            int movesCount = context.SwapCount - context.Player.CurrentGame.SwapLimit;
+            int levelStars = movesCount > context.GoodSwapCount ? 1 : (movesCount > context.BestSwapCount ? 2 : 3);
             int lastStars;
             if (!context.Player.LevelStars.TryGetValue(context.LevelId, out lastStars) || levelStars > lastStars)
             {
